@@ -1,0 +1,105 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// sourceId repeats the owning source's id and is not copied into Drops.
+/// </summary>
+[System.Serializable]
+public class SourceDropInfo
+{
+    public int sourceId;
+    public string itemName;
+    public int dropCnt;
+    public float dropPercent;
+
+}
+
+[System.Serializable]
+public class SourceInfo
+{
+    public int sourceId;
+    public string sourceName;
+    public string sourceType;
+    public int sourceHp;
+    public int sourceDropPeriod;
+    public int sourceDropsPerObj;
+    public SourceDropInfo[] sourceDrop;
+
+}
+
+[System.Serializable]
+public class SourceInfoView
+{
+    public string cmd;
+    public SourceInfo[] data;
+}
+
+/// <summary>
+/// Sends "getSource" and publishes resource sources with their drop tables as SourceList.
+/// </summary>
+public class CmdGetSource : CommandProcessor
+{
+    public string personToken;
+    public string personDeviceId;
+
+    public CmdGetSource()
+        : base()
+	{
+
+	}
+	
+	public override bool ProcessCommand(string str)
+	{
+        NetworkController nc = NetworkController.Instance;
+        SourceInfoView view = JsonUtility.FromJson<SourceInfoView>(str);
+		if (view != null)
+		{
+            List<BalanceManager.Resource> sourceList1 = new List<BalanceManager.Resource>();
+            
+            foreach (SourceInfo item in view.data)
+            {
+
+                List<BalanceManager.Drops> drops1 = new List<BalanceManager.Drops>();
+
+                // Assumes each source carries a sourceDrop array. An empty array gives a source
+                // with no drops.
+                foreach (SourceDropInfo drop in item.sourceDrop)
+                {
+
+                    BalanceManager.Drops sourceDropTemp1 = new BalanceManager.Drops {
+                        Cnt = drop.dropCnt,
+                        Item = drop.itemName,
+                        Percent = drop.dropPercent
+                    };
+                    drops1.Add(sourceDropTemp1);
+                }
+
+                // Unlike shop goods, these carry their real HP, drop period and drops per object.
+                BalanceManager.Resource sourceTemp1 = new BalanceManager.Resource {
+                    DropPeriod = item.sourceDropPeriod,
+                    DropsPerObj = item.sourceDropsPerObj,
+                    HP = item.sourceHp,
+                    Id = item.sourceId,
+                    Name = item.sourceName,
+                    Type = item.sourceType,
+                    files = drops1
+                };
+                sourceList1.Add(sourceTemp1);
+            }
+            
+            // Assigned before the flag, so a reader seeing SourceListReady gets the new list.
+            nc.SourceList = sourceList1;
+            nc.SourceListReady = true;
+			return true;
+		}
+		return false;		
+	}
+	
+	public CmdGetSource Data(string token, string deviceId)
+	{
+		CommandName = "getSource";
+        personToken = token;
+        personDeviceId = deviceId;
+		return this;
+	}
+}

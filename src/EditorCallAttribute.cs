@@ -1,0 +1,5 @@
+/// <summary>
+/// Marker attribute with no members; it carries no data.
+/// </summary>
+internal class EditorCallAttribute : System.Attribute {
+}

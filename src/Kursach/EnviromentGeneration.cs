@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Kursach {
+    [ExecuteInEditMode]
+    public class EnviromentGeneration : MonoBehaviour {
+    }
+}

@@ -1,0 +1,82 @@
+using UnityEngine;
+
+public class MoreGames : MonoBehaviour {
+
+
+    [SerializeField]
+    private GameObject tutorialButton;
+    [SerializeField]
+    private GameObject rateUsPanel;
+
+    /// <summary>
+    /// The backing delegate is static, so every MoreGames instance and outside subscriber share one
+    /// invocation list.
+    /// </summary>
+    private static System.Action<bool> og;
+    public static event System.Action<bool> showRate
+    {
+        add
+        {
+            og += value;
+        }
+        remove
+        {
+            og -= value;
+        }
+    }
+
+    void Awake()
+    {
+        MySingleton.levelToload = string.Empty;
+
+        tutorialButton.SetActive(false);
+    }
+
+    /// <summary>
+    /// The null check avoids an exception when no panel is enabled to listen.
+    /// </summary>
+    public static void ShowRateUs(bool state)
+    {
+        if (og != null)
+        {
+            og(state);
+        }
+    }
+
+    void OnEnable()
+    {
+        // Subscribing and unsubscribing in OnEnable and OnDisable keeps a disabled or destroyed
+        // panel out of the static list.
+        og += ShowRatePanel;
+    }
+
+    void OnDisable()
+    {
+        og -= ShowRatePanel;
+    }
+
+    void ShowRatePanel(bool state)
+    {
+        rateUsPanel.SetActive(state);
+    }
+
+    /// <summary>
+    /// Stores 1 under the key, which defaults to "ShowRateUs" when no argument is given.
+    /// </summary>
+    public void SetInt(string name = "ShowRateUs")
+    {
+        PlayerPrefs.SetInt(name, 1);
+    }
+
+    public void OpenURL(string url)
+    {
+        Application.OpenURL(url);
+    }
+
+    public void ExitButton()
+    {
+        Application.Quit();
+    }
+
+
+}
