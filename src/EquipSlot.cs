@@ -14,4 +14,6 @@ public class EquipSlot : BaseSlot {
         this.image.color = Color.white;
         this.image.sprite = DB_Core.GetItemSprite(id);
     }
+
+    public override void SetActive() { }
 }

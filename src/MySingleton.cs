@@ -93,7 +93,7 @@ public class MySingleton : MonoBehaviour
 	{
 		if (PlayerPrefs.HasKey("FirstLaunch") && !PlayerPrefs.HasKey("ShowRateUs"))
 		{
-			MoreGames.ShowRateUs(show: true);
+			MoreGames.ShowRateUs(state: true);
 		}
 		if (!PlayerPrefs.HasKey("FirstLaunch"))
 		{

@@ -36,7 +36,8 @@ public enum TOD_FogType
 {
     None = 0,
     Color = 1,
-    Directional = 2
+    Directional = 2,
+    Height = 3
 }
 
 public enum TOD_ReflectionType

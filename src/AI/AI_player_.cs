@@ -13,12 +13,6 @@ using KnowledgeDB;
 
 namespace AI
 {
-    /// <summary>
-    /// Enum member names double as animation clip names: SetAnimation and Destroy cross-fade or
-    /// play the clip whose name equals the state name, so renaming a member needs a matching clip.
-    /// </summary>
-    public enum State { idle, attack, chase, patrol, pain, death, run };
-
 	/// <summary>
 	/// Creature that chooses its state each frame from target distance, moves on the NavMesh, and
 	/// shares enemies through its group when it has one; with no group it keeps its own enemy list.
