@@ -375,6 +375,10 @@ namespace UnityEngine
 	public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }
 }
 
+// Namespaces src imports without using anything from them.
+namespace UnityEngine.Networking { internal static class NamespaceMarker { } }
+namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
+
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);

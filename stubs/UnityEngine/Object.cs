@@ -12,7 +12,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextId;
-		readonly int id = ++nextId;
+		int id = ++nextId;
 		string objectName;
 		internal bool destroyed;
 
@@ -61,6 +61,7 @@ namespace UnityEngine
 			if (source == null)
 			{
 				var copy = (Object)original.MemberwiseClone();
+				copy.id = ++nextId;
 				copy.objectName = original.name + "(Clone)";
 				return copy;
 			}
@@ -123,6 +124,7 @@ namespace UnityEngine
 		}
 
 		internal virtual void DestroyNow() { destroyed = true; }
+		internal void NewId() { id = ++nextId; }
 	}
 
 	public sealed class GameObject : Object
@@ -308,6 +310,7 @@ namespace UnityEngine
 		internal Component CloneFor(GameObject go)
 		{
 			var copy = (Component)MemberwiseClone();
+			copy.NewId();
 			copy.owner = go;
 			copy.awoken = copy.enabledCalled = copy.started = false;
 			copy.ResetClone();
