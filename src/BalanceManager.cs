@@ -32,7 +32,7 @@ public static class BalanceManager
         foreach (var itemData in itemDatas)
         {
             if (itemData.id == id)
-                return itemData.ToData(itemDatas.ToArray());
+                return itemData.ToData(itemDatas.Where(x => x.id == id).ToArray());
         }
 
         Debug.LogError("itemdataDB table Doesnt contains item by id: " + id);

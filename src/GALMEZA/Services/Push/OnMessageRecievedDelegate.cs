@@ -1,0 +1,5 @@
+using GALMEZA.Services.Push.Data;
+
+namespace GALMEZA.Services.Push {
+  public delegate void OnMessageRecievedDelegate(RemoteData data);
+}
