@@ -72,8 +72,8 @@ public class ContentManager : MonoBehaviour
     };
     //Content server
     private static readonly string[] serversURL = new string[] { "203.0.113.17" };
-    //load content from server 1
-    private static string sourceURL = "http://203.0.113.17/AssetBundles" + 35 + "/";
+    //load content from server 1: a setting, this machine's content server unless a host points it elsewhere
+    public static string sourceURL = "http://127.0.0.1:8080/";
 
     private int currentVersion;
     [SerializeField]

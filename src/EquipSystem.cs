@@ -38,7 +38,6 @@ public class EquipSystem : MonoBehaviour
 		attack.weaponType = data.attackType;
 		attack.damageType = data.damageType;
 		attack.addDamage = data.damageScores;
-		attack.attackRange = data.attackRange;
 	}
 
 	/// <summary>

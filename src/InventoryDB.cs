@@ -34,12 +34,13 @@ public class InventoryDB : Singleton<InventoryDB>
         itemsDB._connection.CreateTable<ItemDataDB>();
         itemsDB._connection.InsertAll(BalanceManager.AllItemsData);
 
-        // An empty download (a failed one) falls back to the shipped copy, as BalanceManager does.
+        // An empty download (a failed one) is replaced by the shipped copy, as BalanceManager falls
+        // back to it; the server's recipes are written into this copy.
         string craftPath = Application.persistentDataPath + "/" + ContentManager.craftDbSaveName;
         var downloaded = new FileInfo(craftPath);
         if (!downloaded.Exists || downloaded.Length == 0)
-            craftPath = Application.streamingAssetsPath + "/" + ContentManager.craftDbSaveName;
-        new_craftDB = new DataService(craftPath, SQLiteOpenFlags.ReadOnly);
+            File.Copy(Application.streamingAssetsPath + "/" + ContentManager.craftDbSaveName, craftPath, true);
+        new_craftDB = new DataService(craftPath, SQLiteOpenFlags.ReadWrite);
 
         inventoryDB = new DataService(Application.persistentDataPath + "/" + inventoryDbName, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
         inventoryDB._connection.CreateTable<InventoryDB_Record>();

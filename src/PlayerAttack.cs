@@ -147,6 +147,7 @@ public class PlayerAttack : MonoBehaviour
         attackHelper.enabled = true;
         attack = null;
         anim.SetFloat("Fishing", 0f);
+        isFishing = false;
     }
 
     void RefreshArrows()
@@ -404,7 +405,7 @@ public class PlayerAttack : MonoBehaviour
 
     IEnumerator Fishing()
     {
-        // isFishing blocks re-entry; it is cleared only by FishingDelay, after 5 real seconds.
+        // isFishing blocks re-entry; it is cleared by FishingDelay, after 5 real seconds, or when the catch ends.
         if (isFishing)
         {
             yield break;
