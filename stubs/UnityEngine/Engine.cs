@@ -439,7 +439,7 @@ namespace UnityEngine.SceneManagement
 			if (mode == LoadSceneMode.Single)
 			{
 				foreach (var go in GameObject.live.ToArray())
-					if (go.transform.parent == null && go.scene != dontDestroyOnLoad) go.DestroyNow();
+					if (!go.destroyed && go.transform.parent == null && go.scene != dontDestroyOnLoad) go.DestroyNow();
 				loaded.Clear();
 			}
 			var scene = new Scene(sceneName, buildOrder.IndexOf(sceneName));
@@ -459,7 +459,7 @@ namespace UnityEngine.SceneManagement
 			if (index < 0) return false;
 			loaded.RemoveAt(index);
 			foreach (var go in GameObject.live.ToArray())
-				if (go.transform.parent == null && go.scene.name == sceneName) go.DestroyNow();
+				if (!go.destroyed && go.transform.parent == null && go.scene.name == sceneName) go.DestroyNow();
 			return true;
 		}
 

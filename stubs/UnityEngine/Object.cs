@@ -143,7 +143,7 @@ namespace UnityEngine
 			isAsset = Resources.creatingAsset;
 			if (!isAsset) { live.Add(this); ownerScene = SceneManager.activeScene; }
 			var transformType = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
-			Attach((Component)Activator.CreateInstance(transformType, true));
+			Attach(Create(transformType));
 			foreach (var t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 		GameObject(bool asset) { isAsset = asset; }
@@ -207,10 +207,21 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(r.m_Type) == null) AddComponent(r.m_Type);
-			var c = (Component)Activator.CreateInstance(type, true);
+			var c = Create(type);
 			Attach(c);
 			if (activeInHierarchy) c.OnBecameActive();
 			return c;
+		}
+
+		// Like Unity, a component is made even when its only constructor takes optional or params arguments.
+		static Component Create(Type type)
+		{
+			var ctor = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(k => k.GetParameters().All(p => p.IsOptional || p.IsDefined(typeof(ParamArrayAttribute))))
+				.OrderBy(k => k.GetParameters().Length).FirstOrDefault();
+			if (ctor == null) return (Component)RuntimeHelpers.GetUninitializedObject(type);
+			return (Component)ctor.Invoke(ctor.GetParameters()
+				.Select(p => p.IsOptional ? p.DefaultValue : Array.CreateInstance(p.ParameterType.GetElementType(), 0)).ToArray());
 		}
 
 		void Attach(Component c)

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GALMEZA.Patterns.Base;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The scene the start (start/GameScene.cs) builds, played offline.
+[Collection("Engine")]
+public class StartTests : IDisposable
+{
+	readonly string contentUrl = ContentManager.sourceURL;
+
+	public void Dispose()
+	{
+		ContentManager.sourceURL = contentUrl;
+		// Every root; destroying one can make a singleton create itself again, so until none is left.
+		for (Transform t; (t = UnityEngine.Object.FindObjectOfType<Transform>()) != null;)
+			UnityEngine.Object.DestroyImmediate(t.root.gameObject);
+	}
+
+	[Fact]
+	public void TheGameSceneRunsOfflineOnTheStreamingAssets()
+	{
+		ContentManager.sourceURL = "http://127.0.0.1:1/";
+		foreach (var cache in new[] { "_sourceBalance", "_shopBalance", "_animalsXml" })
+			typeof(BalanceManager).GetField(cache, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		UnityEngine.Random.InitState(5);
+		var exceptions = new List<string>();
+		Application.LogCallback listen = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
+		Application.logMessageReceived += listen;
+		try
+		{
+			var data = GameScene.Build();
+			Engine.Step(1f / 30);
+			var group = UnityEngine.Object.FindObjectOfType<SmartAIGroup>();
+			var spawned = group.Ai.Select(ai => ai.transform.position).ToArray();
+			// Ten seconds of frames over a second or more of real time: the content server's refusal takes real time.
+			for (int i = 0; i < 100; i++) { Engine.Run(0.1f); Thread.Sleep(10); }
+
+			Assert.Empty(exceptions);
+			var stats = PlayerStats.instance;
+			Assert.InRange(stats.eat_Level, PlayerStats.maxEat - 11, PlayerStats.maxEat - 8);
+			Assert.True(stats.water_Level < PlayerStats.maxWater);
+
+			var shipped = XmlSerial.ReadXml<List<BalanceManager.Resource>>(Application.streamingAssetsPath + "/_ItemSources");
+			Assert.False(File.Exists(Path.Combine(data, ContentManager.itemSourcesSaveName)));
+			Assert.Equal(shipped.Select(r => r.Name), BalanceManager.SourceBalance.Select(r => r.Name));
+			var tree = GameObject.Find("Tree").GetComponent<EnvironmentItemSource>();
+			Assert.Equal(shipped.First(r => r.Name == "Tree").HP, tree.maxHealth);
+			Assert.Equal("Offline mode", GameObject.Find("Title").GetComponent<Text>().text);
+
+			Assert.NotEmpty(group.Ai);
+			Assert.All(group.Ai, ai => Assert.Equal(shipped.First(r => r.Name == "Wolf").Id, ai.SourceId));
+			Assert.Contains(group.Ai.Select(ai => ai.transform.position).Zip(spawned), p => Vector3.Distance(p.First, p.Second) > 1f);
+		}
+		finally { Application.logMessageReceived -= listen; }
+	}
+}
