@@ -59,8 +59,7 @@ public class DataService
 
     public void RemoveItem(int id, int count)
     {
-        var record = GetRecord(id);
-        SetCount(record, record.count - count);
+        AddItem(id, -count, false);
     }
 
     /// <summary>

@@ -22,10 +22,10 @@ public class InterfaceTests : IDisposable
 		ui.healthBar = Add<Image>(); ui.eatBar = Add<Image>(); ui.temperatureBar = Add<Image>(); ui.waterBar = Add<Image>();
 		ui.damageIndicator = Add<Image>();
 		ui.goldText = Add<Text>();
-		Set(ui, "levelText", Add<Text>());
-		Set(ui, "experienceBar", Add<Image>());
-		Set(ui, "healButton", New());
-		Set(ui, "sleepImage", Add<Image>());
+		ui.SetField("levelText", Add<Text>());
+		ui.SetField("experienceBar", Add<Image>());
+		ui.SetField("healButton", New());
+		ui.SetField("sleepImage", Add<Image>());
 		ui._playerControls.use = New();
 		ui.gameObject.SetActive(true);
 		var sky = Add<TOD_Sky>();
@@ -50,11 +50,6 @@ public class InterfaceTests : IDisposable
 	}
 
 	T Add<T>(bool active = true) where T : Component { return New(active).AddComponent<T>(); }
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
 
 	[Fact]
 	public void PlayerStatsTicksAndGoldReachTheBars()
@@ -111,9 +106,9 @@ public class InterfaceTests : IDisposable
 	{
 		var tips = Add<TipsController>(false);
 		var text = Add<Text>();
-		Set(tips, "tipText", text);
-		Set(tips, "background", Add<Image>());
-		Set(tips, "border", Add<Image>());
+		tips.SetField("tipText", text);
+		tips.SetField("background", Add<Image>());
+		tips.SetField("border", Add<Image>());
 		tips.gameObject.SetActive(true);
 
 		events.SetTip("Not enough arrows.");
@@ -133,12 +128,12 @@ public class InterfaceTests : IDisposable
 		var message = Add<Text>();
 		var accept = Add<Button>();
 		var cancel = Add<Button>();
-		Set(dialog, "dialog", box); Set(dialog, "messageText", message);
-		Set(dialog, "acceptButton", accept); Set(dialog, "cancelButton", cancel);
+		dialog.SetField("dialog", box); dialog.SetField("messageText", message);
+		dialog.SetField("acceptButton", accept); dialog.SetField("cancelButton", cancel);
 		dialog.gameObject.SetActive(true);
 		Add<PlayerStats>();
 		var craft = Add<GameItems.CraftManager>(false);
-		Set(craft, "craftIndicator", Add<Image>()); Set(craft, "recepieRoot", New().transform); Set(craft, "craftButton", New());
+		craft.SetField("craftIndicator", Add<Image>()); craft.SetField("recepieRoot", New().transform); craft.SetField("craftButton", New());
 		craft.gameObject.SetActive(true);
 
 		craft.SkipForGold();
@@ -159,7 +154,7 @@ public class InterfaceTests : IDisposable
 	{
 		var settings = Add<SettingsController>();
 		var canvas = New(false);
-		Set(settings, "settingsCanvas", canvas);
+		settings.SetField("settingsCanvas", canvas);
 		GameObject shown = null;
 		ui.onSetActiveInterfacePanel += p => shown = p;
 

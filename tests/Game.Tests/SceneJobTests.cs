@@ -1,34 +1,21 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using GameItems;
 using UnityEngine;
 using Xunit;
 
 // The player's jobs in the scene the start builds (start/GameScene.cs), played offline through the game's own entry points.
 [Collection("Engine")]
-public class SceneJobTests : IDisposable
+public class SceneJobTests : OfflineScene
 {
 	const float Frame = 1f / 30;
-	readonly string contentUrl = ContentManager.sourceURL;
-
-	public void Dispose()
-	{
-		ContentManager.sourceURL = contentUrl;
-		for (Transform t; (t = UnityEngine.Object.FindObjectOfType<Transform>()) != null;)
-			UnityEngine.Object.DestroyImmediate(t.root.gameObject);
-	}
 
 	static int Count(int id) { return InventoryDB.inventoryDB.GetRecord(id).count; }
 
 	// The game scene offline on src/StreamingAssets, played until the player has spawned and started.
 	static void BuildScene()
 	{
-		ContentManager.sourceURL = "http://127.0.0.1:1/";
-		foreach (var cache in new[] { "_sourceBalance", "_shopBalance", "_animalsXml" })
-			typeof(BalanceManager).GetField(cache, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		UnityEngine.Random.InitState(5);
-		GameScene.Build();
+		BuildOffline();
 		Engine.Run(1f);
 	}
 

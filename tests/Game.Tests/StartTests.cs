@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GALMEZA.Patterns.Base;
 using UnityEngine;
@@ -11,31 +10,17 @@ using Xunit;
 
 // The scene the start (start/GameScene.cs) builds, played offline.
 [Collection("Engine")]
-public class StartTests : IDisposable
+public class StartTests : OfflineScene
 {
-	readonly string contentUrl = ContentManager.sourceURL;
-
-	public void Dispose()
-	{
-		ContentManager.sourceURL = contentUrl;
-		// Every root; destroying one can make a singleton create itself again, so until none is left.
-		for (Transform t; (t = UnityEngine.Object.FindObjectOfType<Transform>()) != null;)
-			UnityEngine.Object.DestroyImmediate(t.root.gameObject);
-	}
-
 	[Fact]
 	public void TheGameSceneRunsOfflineOnTheStreamingAssets()
 	{
-		ContentManager.sourceURL = "http://127.0.0.1:1/";
-		foreach (var cache in new[] { "_sourceBalance", "_shopBalance", "_animalsXml" })
-			typeof(BalanceManager).GetField(cache, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		UnityEngine.Random.InitState(5);
 		var exceptions = new List<string>();
 		Application.LogCallback listen = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
 		Application.logMessageReceived += listen;
 		try
 		{
-			var data = GameScene.Build();
+			var data = BuildOffline();
 			Engine.Step(1f / 30);
 			var group = UnityEngine.Object.FindObjectOfType<SmartAIGroup>();
 			var spawned = group.Ai.Select(ai => ai.transform.position).ToArray();

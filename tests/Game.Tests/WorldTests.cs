@@ -44,17 +44,12 @@ public class WorldTests : IDisposable
 		return go.AddComponent<T>();
 	}
 
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	CraftManager MakeCraftManager()
 	{
 		var craft = Make<CraftManager>(false);
-		Set(craft, "craftIndicator", New().AddComponent<Image>());
-		Set(craft, "recepieRoot", New().transform);
-		Set(craft, "craftButton", New());
+		craft.SetField("craftIndicator", New().AddComponent<Image>());
+		craft.SetField("recepieRoot", New().transform);
+		craft.SetField("craftButton", New());
 		craft.gameObject.SetActive(true);
 		return craft;
 	}
@@ -101,7 +96,7 @@ public class WorldTests : IDisposable
 		var save = Make<SaveController>();
 		var panel = New();
 		panel.SetActive(false);
-		Set(save, "gameOverPanel", panel);
+		save.SetField("gameOverPanel", panel);
 		var ui = Make<InterfaceController>();
 		ui.healthBar = ui.eatBar = ui.temperatureBar = ui.waterBar = Make<Image>();
 		var player = Make<PlayerStats>();
@@ -170,7 +165,7 @@ public class WorldTests : IDisposable
 		ground.transform.position = new Vector3(0, -0.5f, 0);
 		var control = Make<ThirdPersonUserControl>(false);
 		var animator = control.gameObject.AddComponent<Animator>();
-		Set(control, "m_CameraAxis", New().transform);
+		control.SetField("m_CameraAxis", New().transform);
 		control.gameObject.SetActive(true);
 
 		CnInputManager.SetAxis("Vertical", 1);

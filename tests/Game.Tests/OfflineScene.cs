@@ -1,0 +1,26 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+// The scene the start builds (start/GameScene.cs), played offline on src/StreamingAssets and removed after each test.
+public abstract class OfflineScene : IDisposable
+{
+	readonly string contentUrl = ContentManager.sourceURL;
+
+	protected static string BuildOffline()
+	{
+		ContentManager.sourceURL = "http://127.0.0.1:1/";
+		foreach (var cache in new[] { "_sourceBalance", "_shopBalance", "_animalsXml" })
+			typeof(BalanceManager).GetField(cache, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		UnityEngine.Random.InitState(5);
+		return GameScene.Build();
+	}
+
+	public void Dispose()
+	{
+		ContentManager.sourceURL = contentUrl;
+		// Every root; destroying one can make a singleton create itself again, so until none is left.
+		for (Transform t; (t = UnityEngine.Object.FindObjectOfType<Transform>()) != null;)
+			UnityEngine.Object.DestroyImmediate(t.root.gameObject);
+	}
+}
