@@ -44,8 +44,19 @@ public class SaveController : MonoBehaviour
 		instance = this;
 	}
 
-	// The menu sets MySingleton.isLoadOnStart when the chosen save is continued rather than begun.
-	private void Start()
+	private void OnEnable()
+	{
+		PlayerStats.playerStart += OnPlayerStart;
+	}
+
+	private void OnDisable()
+	{
+		PlayerStats.playerStart -= OnPlayerStart;
+	}
+
+	// A save is loaded once the player has started. The menu sets MySingleton.isLoadOnStart when the
+	// chosen save is continued rather than begun.
+	private void OnPlayerStart()
 	{
 		if (MySingleton.isLoadOnStart && onLoad != null)
 			onLoad();

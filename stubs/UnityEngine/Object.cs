@@ -213,15 +213,16 @@ namespace UnityEngine
 			return c;
 		}
 
-		// Like Unity, a component is made even when its only constructor takes optional or params arguments.
+		// Like Unity, a component is made even when its only constructors take arguments: the one with the fewest
+		// required ones gets default values, so field initializers (enabled among them) still run.
 		static Component Create(Type type)
 		{
 			var ctor = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.Where(k => k.GetParameters().All(p => p.IsOptional || p.IsDefined(typeof(ParamArrayAttribute))))
-				.OrderBy(k => k.GetParameters().Length).FirstOrDefault();
+				.OrderBy(k => k.GetParameters().Count(p => !p.IsOptional && !p.IsDefined(typeof(ParamArrayAttribute)))).FirstOrDefault();
 			if (ctor == null) return (Component)RuntimeHelpers.GetUninitializedObject(type);
-			return (Component)ctor.Invoke(ctor.GetParameters()
-				.Select(p => p.IsOptional ? p.DefaultValue : Array.CreateInstance(p.ParameterType.GetElementType(), 0)).ToArray());
+			return (Component)ctor.Invoke(ctor.GetParameters().Select(p => p.IsOptional ? p.DefaultValue
+				: p.IsDefined(typeof(ParamArrayAttribute)) ? Array.CreateInstance(p.ParameterType.GetElementType(), 0)
+				: p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
 		}
 
 		void Attach(Component c)

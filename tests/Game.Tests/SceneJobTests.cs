@@ -1,7 +1,11 @@
 using System;
 using System.Linq;
+using AppodealAds.Unity.Api;
+using CnControls;
 using GameItems;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The player's jobs in the scene the start builds (start/GameScene.cs), played offline through the game's own entry points.
@@ -90,7 +94,8 @@ public class SceneJobTests : OfflineScene
 		InventoryDB.inventoryDB.AddItem((int)AllItems.FishingHook, 1, false);
 		EquipSystem.Instance.Equip((int)AllItems.FishingHook);
 		var water = UnityEngine.Object.FindObjectOfType<GameWater>().transform.position; // not GameObject.Find("Water"): the water bar is found first
-		StandAndAim(water + new Vector3(-15, 0.1f, 0), water + new Vector3(-15, 0, 2));
+		// On the shore, half a metre above the water that begins at x 110.
+		StandAndAim(new Vector3(109.5f, water.y + 0.5f, 0), new Vector3(111, water.y, 0));
 		Assert.Equal(WeaponType.Fishing, PlayerAttack.instance.weaponType);
 
 		int experience = PlayerStats.experience;
@@ -101,5 +106,138 @@ public class SceneJobTests : OfflineScene
 		PlayerAttack.OnClick(Vector3.zero);
 		Play(7f);
 		Assert.Equal(experience + 10, PlayerStats.experience);
+	}
+
+	static Transform Player { get { return PlayerStats.instance.transform; } }
+
+	// Turns the camera stick as a player would: MouseTouchX 45 for 2 s is about 90 degrees.
+	static void TurnRight()
+	{
+		CnInputManager.SetAxis("MouseTouchX", 45);
+		Play(2f);
+		CnInputManager.SetAxis("MouseTouchX", 0);
+	}
+
+	static float Moved(float seconds)
+	{
+		var from = Player.position;
+		Play(seconds);
+		return Vector3.Distance(from, Player.position);
+	}
+
+	[Fact]
+	public void WolvesChaseAndBiteAPlayerWithinTheirReach()
+	{
+		BuildScene();
+		var wolf = UnityEngine.Object.FindObjectOfType<SmartAIGroup>().Ai[0];
+		Player.position = wolf.transform.position + new Vector3(8, -1, 0);
+		Play(1f);
+		Assert.Equal(AI.State.run, wolf.creepState);
+		Play(5f);
+		Assert.Equal(AI.State.attack, wolf.creepState);
+		Assert.True(PlayerStats.instance.health_Level < PlayerStats.maxHealth);
+	}
+
+	[Fact]
+	public void TheYawFollowsTheStickAndHoldsWhenItStops()
+	{
+		BuildScene();
+		TurnRight();
+		float yaw = Player.eulerAngles.y;
+		Assert.InRange(yaw, 85, 95);
+		Play(1f);
+		Assert.InRange(Player.eulerAngles.y, yaw - 1, yaw + 1);
+		Assert.InRange(Camera.main.transform.eulerAngles.y, yaw - 1, yaw + 1);
+	}
+
+	[Fact]
+	public void RunAndCrouchTogglesChangeTheGaitAndTheCameraHeight()
+	{
+		BuildScene();
+		var ui = InterfaceController.Instance;
+		CnInputManager.SetAxis("Vertical", 1);
+		try
+		{
+			Assert.InRange(Moved(1f), 4.5f, 5.5f); // runs from the start
+			ui.runToggle.isOn = false;
+			Assert.InRange(Moved(1f), 1.5f, 2.5f);
+			ui.crouchToggle.isOn = true;
+			Assert.InRange(Moved(1f), 0.5f, 1.5f);
+			Assert.Equal(0.8f, Camera.main.transform.position.y - Player.position.y, 2);
+			CnInputManager.SetButton("Jump", true);
+			Play(0.3f);
+			Assert.Equal(12f, Player.position.y, 2);
+			CnInputManager.SetButton("Jump", false);
+			Play(0.1f);
+			ui.crouchToggle.isOn = false;
+			Play(0.1f);
+			Assert.Equal(1.6f, Camera.main.transform.position.y - Player.position.y, 2);
+			CnInputManager.SetButton("Jump", true);
+			Play(0.3f);
+			Assert.True(Player.position.y > 12.5f);
+		}
+		finally
+		{
+			CnInputManager.SetAxis("Vertical", 0);
+			CnInputManager.SetButton("Jump", false);
+		}
+	}
+
+	[Fact]
+	public void TheMapButtonOpensTheMapAndCloseUnloadsIt()
+	{
+		BuildScene();
+		GameObject.Find("Map").GetComponent<Button>().onClick.Invoke();
+		Play(0.1f);
+		Assert.True(SceneManager.GetSceneByName("MapScene").isLoaded);
+		GameObject.Find("Close").GetComponent<Button>().onClick.Invoke();
+		Play(0.1f);
+		Assert.False(SceneManager.GetSceneByName("MapScene").isLoaded);
+		Assert.NotNull(PlayerStats.instance);
+	}
+
+	[Fact]
+	public void WalkingIntoTheLakeDivesAndSurfacingWetsTheLens()
+	{
+		BuildScene();
+		var water = UnityEngine.Object.FindObjectOfType<GameWater>();
+		var lens = UnityEngine.Object.FindObjectOfType<AquaLens>().GetComponent<Renderer>();
+		Player.position = new Vector3(105, 10.5f, 0); // the shore
+		TurnRight();
+		CnInputManager.SetAxis("Vertical", 1);
+		Play(3f);
+		CnInputManager.SetAxis("Vertical", 0);
+		Assert.True(GameWater.isUnderWater);
+		Assert.True(water.underwater.activeSelf);
+		Assert.True(water.oxygenPanel.activeSelf);
+		Assert.True(water.oxygenFill.fillAmount < 1);
+		Assert.False(lens.enabled);
+
+		CnInputManager.SetButton("Jump", true); // swims up
+		for (float t = 0; t < 5 && GameWater.isUnderWater; t += Frame) Play(Frame);
+		CnInputManager.SetButton("Jump", false);
+		Assert.False(water.oxygenPanel.activeSelf);
+		Assert.True(lens.enabled);
+		Player.position = new Vector3(105, 10.5f, 0);
+		Play(3f);
+		Assert.False(lens.enabled);
+	}
+
+	[Fact]
+	public void TheReviveRewardStandsTheDeadPlayerAtTheSpawnPoint()
+	{
+		BuildScene();
+		var spawn = UnityEngine.Object.FindObjectOfType<PlayerSpawn>().transform.position;
+		Player.position = new Vector3(40, 12, 40);
+		PlayerStats.instance.GetDamage(1000);
+		Play(1.5f);
+		Assert.True(MySingleton.Instance.isGameOver);
+
+		Appodeal.SetLoaded(Appodeal.REWARDED_VIDEO, true);
+		GameObject.Find("Revive").GetComponent<Button>().onClick.Invoke();
+		Play(0.5f);
+		Assert.False(MySingleton.Instance.isGameOver);
+		Assert.Equal(spawn, Player.position);
+		Assert.Equal(PlayerStats.maxHealth, PlayerStats.instance.health_Level);
 	}
 }

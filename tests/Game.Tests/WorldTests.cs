@@ -78,13 +78,13 @@ public class WorldTests : IDisposable
 		Assert.Equal("", SaveController.GetKey<string>("CACHED_CRAFT_DATA", 2));
 		Assert.Null(SaveController.GetKey<string>("CACHED_CRAFT_DATA", 3));
 
-		// A scene started to continue a save raises onLoad, and CraftManager reads its key.
+		// A scene started to continue a save raises onLoad when the player starts, and CraftManager reads its key.
 		var log = new List<string>();
 		Application.LogCallback listen = (message, stack, type) => log.Add(message);
 		Application.logMessageReceived += listen;
 		MySingleton.isLoadOnStart = true;
-		Make<SaveController>();
-		Engine.Step(1f / 30);
+		Make<PlayerStats>();
+		PlayerStats.PlayerStart();
 		Application.logMessageReceived -= listen;
 		Assert.Contains("empty str", log);
 	}
