@@ -70,6 +70,8 @@ namespace UnityEngine
 			clone.objectName = source.name + "(Clone)";
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component) RemapFields((Component)pair.Value, map);
+			foreach (var pair in map.ToArray())
+				if (pair.Key is UI.Button) ((UI.Button)pair.Key).onClick.CloneTo(((UI.Button)pair.Value).onClick, map);
 			var t = clone.transform;
 			if (parent != null)
 			{

@@ -29,6 +29,13 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (var call in calls.ToArray()) call(); }
+
+		// A clone's calls: one on an object of the cloned tree goes to its clone, as Unity remaps a prefab's persistent calls.
+		internal void CloneTo(UnityEvent clone, IDictionary<object, object> map)
+		{
+			foreach (var call in calls)
+				clone.calls.Add(call.Target != null && map.TryGetValue(call.Target, out var target) ? (UnityAction)call.Method.CreateDelegate(typeof(UnityAction), target) : call);
+		}
 	}
 
 	[Serializable]
