@@ -231,12 +231,12 @@ public class PlayerAttack : MonoBehaviour
         }
         
         weightIK = attackHelper.solver.IKPositionWeight;
-        // Restores IK weight to aimRaduis (0.75). Lerp only approaches its target, so the loop
-        // stops once the weight is within a frame step of 0.75.
+        // Raises IK weight toward 1 and stops once it reaches aimRaduis (0.75), as the other
+        // restore loops do.
         while (weightIK <aimRaduis)
         {
             yield return null;
-            weightIK = Mathf.Lerp(attackHelper.solver.IKPositionWeight, aimRaduis, 10 * Time.deltaTime);
+            weightIK = Mathf.Lerp(attackHelper.solver.IKPositionWeight, 1, 10 * Time.deltaTime);
             attackHelper.solver.IKPositionWeight = weightIK;
         }
         anim.SetFloat("Bow", 0f);
