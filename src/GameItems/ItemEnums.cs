@@ -8,6 +8,12 @@ namespace GameItems
     {
         Cane = 1,
         Plant = 2,
+        Bow = 3,
+        Torch = 4,
+        Bucket = 5,
+        Water = 6,
+        Workbench = 7,
+        Soup = 8,
         FishingHook = 16,
         MakeshiftWoodenArrows = 22
     }
@@ -38,11 +44,15 @@ namespace GameItems
     }
 
     /// <summary>
-    /// All (0) is the craft panel's default filter and lets every item through.
+    /// All (0) is the craft panel's default filter and lets every item through; the others are the
+    /// panel's filters, and a Building is placed rather than held.
     /// </summary>
     public enum ItemTypes
     {
-        All = 0
+        All = 0,
+        Tool = 1,
+        Food = 2,
+        Building = 3
     }
 
     /// <summary>
@@ -65,6 +75,7 @@ namespace GameItems
     /// </summary>
     public enum Workbench
     {
-        None = 0
+        None = 0,
+        Workbench = 1
     }
 }
