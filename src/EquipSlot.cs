@@ -15,5 +15,23 @@ public class EquipSlot : BaseSlot {
         this.image.sprite = DB_Core.GetItemSprite(id);
     }
 
-    public override void SetActive() { }
+    /// <summary>
+    /// A tap on the slot: a building is taken to be placed, food or drink is eaten (the slot goes
+    /// with the last one), anything else is taken in hand.
+    /// </summary>
+    public override void SetActive()
+    {
+        int id = items[0].id;
+        ItemData data = DataService.GetItemData(id);
+        if (data.CompareItemType(ItemTypes.Building))
+            PlacingItemSystem.Instance.TurnOn(id);
+        else if (data.eatScores > 0 || data.waterScores > 0)
+        {
+            GameEvents.EventManager.Instance.OnEat(id);
+            if (InventoryDB.inventoryDB.GetRecord(id).count == 0)
+                Despawn();
+        }
+        else
+            EquipSystem.Instance.Equip(id);
+    }
 }

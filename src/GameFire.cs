@@ -9,6 +9,12 @@ public class GameFire : SimpleGameFire
 	[SerializeField]
 	private GameObject indicator;
 
+	// A fire place burns from the start of the scene.
+	private void Start()
+	{
+		SetFire(true);
+	}
+
 	public void SetIndicatorActive(bool state)
 	{
 		indicator.SetActive(state);

@@ -26,6 +26,7 @@ public class InventoryDB : Singleton<InventoryDB>
     public static DataService inventoryDB { get; private set; }
 
     public GameObject prefabSlotCraft;
+    public GameObject prefabSlotEquip;
 
     public override void Awake()
     {
@@ -66,6 +67,16 @@ public class InventoryDB : Singleton<InventoryDB>
             slot.InitializeSlot(record.item_id, 1);
             slot.SetActiveCountText(false);
         }
+    }
+
+    /// <summary>
+    /// Replaces the slots under root with one EquipSlot per item the player holds.
+    /// </summary>
+    public void CreatingEquipSlots(Transform root)
+    {
+        RemovingSlots(root, true);
+        foreach (var record in inventoryDB.GetTable<InventoryDB_Record>().ToList())
+            SmartPool.Instance.Spawn(prefabSlotEquip, root, Vector3.one).GetComponent<EquipSlot>().InitializeSlot(record.id, record.count);
     }
 
     public void RemovingSlots(Transform root, bool despawn)
