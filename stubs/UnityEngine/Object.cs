@@ -91,6 +91,7 @@ namespace UnityEngine
 					var value = f.GetValue(c);
 					if (value == null) continue;
 					if (map.TryGetValue(value, out var mapped)) f.SetValue(c, mapped);
+					else if (value is Events.UnityEventBase unityEvent) f.SetValue(c, unityEvent.CloneFor(map));
 					else if (value is Array array && !(value is string))
 					{
 						var copy = (Array)array.Clone();

@@ -22,23 +22,41 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	[Serializable]
-	public class UnityEvent
+	public abstract class UnityEventBase
 	{
-		readonly List<UnityAction> calls = new List<UnityAction>();
+		// An instantiated clone's event: as Unity copies the persistent calls (those on objects), a call on an object
+		// of the cloned tree goes to its clone; runtime listeners on other targets are not copied.
+		internal abstract UnityEventBase CloneFor(Dictionary<object, object> map);
+		internal static List<T> Rebind<T>(List<T> calls, Dictionary<object, object> map) where T : Delegate
+		{
+			var copy = new List<T>();
+			foreach (var call in calls)
+				if (call.Target is Object)
+					copy.Add(map.TryGetValue(call.Target, out var clone) ? (T)Delegate.CreateDelegate(typeof(T), clone, call.Method) : call);
+			return copy;
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (var call in calls.ToArray()) call(); }
+		internal override UnityEventBase CloneFor(Dictionary<object, object> map) { var copy = (UnityEvent)MemberwiseClone(); copy.calls = Rebind(calls, map); return copy; }
 	}
 
 	[Serializable]
-	public class UnityEvent<T0>
+	public class UnityEvent<T0> : UnityEventBase
 	{
-		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0) { foreach (var call in calls.ToArray()) call(arg0); }
+		internal override UnityEventBase CloneFor(Dictionary<object, object> map) { var copy = (UnityEvent<T0>)MemberwiseClone(); copy.calls = Rebind(calls, map); return copy; }
 	}
 }
 
@@ -117,8 +135,6 @@ namespace UnityEngine.UI
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-		internal override void ResetClone() { base.ResetClone(); onClick = new ButtonClickedEvent(); }
 	}
 
 	public class Slider : Selectable
@@ -142,8 +158,6 @@ namespace UnityEngine.UI
 			current = input;
 			onValueChanged.Invoke(input);
 		}
-
-		internal override void ResetClone() { base.ResetClone(); onValueChanged = new SliderEvent(); }
 	}
 
 	public class Toggle : Selectable
@@ -154,8 +168,6 @@ namespace UnityEngine.UI
 
 		public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-		internal override void ResetClone() { base.ResetClone(); onValueChanged = new ToggleEvent(); }
 	}
 
 	public abstract class BaseMeshEffect : UIBehaviour

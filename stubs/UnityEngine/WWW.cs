@@ -1,5 +1,6 @@
-// Stand-in of the Unity engine: WWW downloads (HTTP and file:// URLs on a background task) and the Android Java bridge, never reached.
+// Stand-in of the Unity engine: WWW downloads (HTTP and file:// URLs on a background task) and the Android Java bridge, which records its calls.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -57,17 +58,24 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 
+	// The Android Java bridge: no Java runs here. An object keeps its class and constructor arguments, and every call
+	// it gets is recorded in Calls and answers the default value.
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { throw Bridge(className); }
-		public T Call<T>(string methodName, params object[] args) { throw Bridge(methodName); }
-		public void Call(string methodName, params object[] args) { throw Bridge(methodName); }
-		public void CallStatic(string methodName, params object[] args) { throw Bridge(methodName); }
-		public T CallStatic<T>(string methodName, params object[] args) { throw Bridge(methodName); }
-		public T GetStatic<T>(string fieldName) { throw Bridge(fieldName); }
+		public static readonly List<AndroidJavaCall> Calls = new List<AndroidJavaCall>();
+		public string className { get; }
+		public object[] args { get; }
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; this.args = args; }
+		public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return default(T); }
+		public void Call(string methodName, params object[] args) { Record(methodName, args); }
+		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return default(T); }
+		public T GetStatic<T>(string fieldName) { Record(fieldName, new object[0]); return default(T); }
 		public void Dispose() { }
-		static Exception Bridge(string name) { return new PlatformNotSupportedException("Android bridge: " + name); }
+		void Record(string member, object[] args) { Calls.Add(new AndroidJavaCall(this, member, args)); }
 	}
+
+	public record AndroidJavaCall(AndroidJavaObject Target, string Member, object[] Args);
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
