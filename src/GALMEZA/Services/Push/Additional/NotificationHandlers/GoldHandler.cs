@@ -23,8 +23,8 @@ namespace GALMEZA.Services.Push.Additional.NotificationHandlers {
     }
 
     /// <summary>
-    /// The value passed on is the running total kept in PUSH_GOLD_PREFS, not this push's amount.
-    /// For example, pushes of 100 then 50 store 150 and pass 150.
+    /// Each push gives its own amount; PUSH_GOLD_PREFS keeps the running total. For example,
+    /// pushes of 100 then 50 store 150 and give 100 and 50.
     /// </summary>
     bool HandleGold(RemoteData data) {
       String goldString = GetValueFromData(data, GOLD_DATA_KEY);
@@ -43,8 +43,8 @@ namespace GALMEZA.Services.Push.Additional.NotificationHandlers {
 
         PlayerPrefs.SetInt(PUSH_GOLD_PREFS, addedGold);
           
-        PlayerStats.CallAddGold(addedGold, false);
-        Debug.LogFormat("GOLD_HANDLER::Gold cnt:{0} added via notification", addedGold);
+        PlayerStats.CallAddGold(pushGold, false);
+        Debug.LogFormat("GOLD_HANDLER::Gold cnt:{0} added via notification", pushGold);
         return true;
       }
       else {
