@@ -1,4 +1,4 @@
-// Stand-in of Stan's Assets plugins (Android Native, Google Analytics): no Google Play, GCM or analytics service here; calls keep their state and log.
+// Stand-in of Stan's Assets plugins (Android Native, Google Analytics): no Google Play, GCM or analytics service here; calls keep their state and log, local notifications are kept as scheduled.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,10 +84,30 @@ public class GooglePlayConnection : SA.Common.Pattern.Singleton<GooglePlayConnec
 	public bool IsConnected { get; set; }
 }
 
+public record LocalNotification(int Id, string Title, string Message, int Seconds);
+
+// The device's notification scheduler: scheduled notifications are kept (and logged) until cancelled.
 public class AndroidNotificationManager : SA.Common.Pattern.Singleton<AndroidNotificationManager>
 {
+	readonly List<LocalNotification> scheduled = new List<LocalNotification>();
+	int lastId;
 	public string lastToast { get; private set; }
+	public IReadOnlyList<LocalNotification> Scheduled { get { return scheduled; } }
 	public void ShowToastNotification(string text) { lastToast = text; Debug.Log("Toast: " + text); }
+
+	public int ScheduleLocalNotification(string title, string message, int seconds)
+	{
+		var notification = new LocalNotification(++lastId, title, message, seconds);
+		scheduled.Add(notification);
+		Debug.Log("Local notification scheduled: " + notification);
+		return notification.Id;
+	}
+
+	public void CancelAllLocalNotifications()
+	{
+		Debug.Log("Local notifications cancelled: " + scheduled.Count);
+		scheduled.Clear();
+	}
 }
 
 public class GoogleCloudMessageService : SA.Common.Pattern.Singleton<GoogleCloudMessageService>

@@ -10,9 +10,11 @@ namespace GALMEZA.Services.Push.Behaviors {
 
       PushUtility.SetSilent(ref fireTime);
       int secondToFire = (int)(fireTime - DateTime.Now).TotalSeconds;
+      AndroidNotificationManager.Instance.ScheduleLocalNotification(title, message, secondToFire);
     }
 
     public void CancelAllNotifications() {
+      AndroidNotificationManager.Instance.CancelAllLocalNotifications();
     }
 
     public void Dispose() {
