@@ -147,6 +147,7 @@ namespace Rating
             base.OnAwake();
             _data.Load();
             StartCoroutine(_survivalCounter.CountCoroutine());
+            StartCoroutine(AutosaveCoroutine());
         }
 
         private void CacheRating()
