@@ -13,6 +13,8 @@ public class PlayerSpawn : MonoBehaviour
         GameObject hero_object = Instantiate(menPrefab, transform.position, transform.rotation) as GameObject;
         // Needs a loaded scene named GameScene.
         SceneManager.MoveGameObjectToScene(hero_object, SceneManager.GetSceneByName("GameScene"));
+        // The stored sensitivity may have been applied before the player was there.
+        SettingsController.Instance.SetSensitivity(SettingsController.Instance.ss.Sensitivity);
         if (MySingleton.isMultiplayerEnabled)
         {
             NetworkController NC = NetworkController.Instance;
