@@ -1,4 +1,4 @@
-// The host example doing Unity's part: `Start SECONDS [--multiplayer]` builds the game scene, plays its frames in real time and prints the log.
+// The host example doing Unity's part: `Start SECONDS [--multiplayer]` builds the scenes, plays their frames in real time, enters the game once the content is ready and prints the log.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -28,9 +28,17 @@ static class Program
 		// downloads and server replies arrive in as many frames as they would in the game.
 		var clock = Stopwatch.StartNew();
 		int tenths = (int)Math.Ceiling(seconds * 10), statusEvery = 50;
+		var playing = false;
 		for (int i = 1; i <= tenths && !Engine.quitRequested; i++)
 		{
 			Engine.Run(0.1f);
+			// The player on the content screen: Play once ContentManager has the content, PlayOffline once it is offline.
+			if (!playing && (GameScene.Play.gameObject.activeSelf || !ContentManager.conected))
+			{
+				Debug.Log("[host] pressing " + (ContentManager.conected ? "Play" : "PlayOffline"));
+				(ContentManager.conected ? GameScene.Play : GameScene.PlayOffline).onClick.Invoke();
+				playing = true;
+			}
 			var ahead = i * 100 - (int)clock.ElapsedMilliseconds;
 			if (ahead > 0) Thread.Sleep(ahead);
 			if (i % statusEvery == 0 || i == tenths) Status(i / 10f);

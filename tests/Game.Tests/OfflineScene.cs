@@ -7,13 +7,22 @@ public abstract class OfflineScene : IDisposable
 {
 	readonly string contentUrl = ContentManager.sourceURL;
 
-	protected static string BuildOffline()
+	// The game scene offline: the content screen's PlayOffline pressed at once, the game scene comes next frame.
+	protected static string BuildOffline(string persistentDataPath = null)
 	{
-		ContentManager.sourceURL = "http://127.0.0.1:1/";
+		var data = Build("http://127.0.0.1:1/", persistentDataPath);
+		GameScene.PlayOffline.onClick.Invoke();
+		return data;
+	}
+
+	// The content screen, ContentManager downloading from contentUrl.
+	protected static string Build(string contentUrl, string persistentDataPath = null)
+	{
+		ContentManager.sourceURL = contentUrl;
 		foreach (var cache in new[] { "_sourceBalance", "_shopBalance", "_animalsXml" })
 			typeof(BalanceManager).GetField(cache, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		UnityEngine.Random.InitState(5);
-		return GameScene.Build();
+		return GameScene.Build(persistentDataPath);
 	}
 
 	public void Dispose()
