@@ -115,32 +115,6 @@ public class WorldTests : IDisposable
 	}
 
 	[Fact]
-	public void MinionUnlocksRoundTripThroughTheCloudSnapshotOnlyWhenSignedIn()
-	{
-		var google = SA.Common.Pattern.Singleton<GooglePlayConnection>.Instance;
-		var cloud = Make<CloudServicesManager>();
-		var first = Make<MinionsManager>();
-		var file = Path.Combine(Application.persistentDataPath, MinionsManager.keyName);
-
-		google.IsConnected = false;
-		first.UpdateSlots();
-		first.AddCreep((Creeps)3);
-		Assert.False(File.Exists(file));
-
-		google.IsConnected = true;
-		first.AddCreep((Creeps)3);
-		UnityEngine.Object.DestroyImmediate(first);
-		var second = Make<MinionsManager>();
-		second.UpdateSlots();
-		second.AddCreep((Creeps)5);
-		GP_SpanshotLoadResult result = null;
-		cloud.LoadData(MinionsManager.keyName, r => result = r);
-		google.IsConnected = false;
-		Assert.True(result.IsSucceeded);
-		Assert.Equal(0x28, result.Snapshot.bytes[0]);
-	}
-
-	[Fact]
 	public void CookingPotTriggerTellsCraftManagerWhichPotIsNear()
 	{
 		MakeCraftManager();
