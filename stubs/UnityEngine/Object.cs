@@ -70,8 +70,6 @@ namespace UnityEngine
 			clone.objectName = source.name + "(Clone)";
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component) RemapFields((Component)pair.Value, map);
-			foreach (var pair in map.ToArray())
-				if (pair.Key is UI.Button) ((UI.Button)pair.Key).onClick.CloneTo(((UI.Button)pair.Value).onClick, map);
 			var t = clone.transform;
 			if (parent != null)
 			{
@@ -93,6 +91,7 @@ namespace UnityEngine
 					var value = f.GetValue(c);
 					if (value == null) continue;
 					if (map.TryGetValue(value, out var mapped)) f.SetValue(c, mapped);
+					else if (value is Events.UnityEventBase unityEvent) f.SetValue(c, unityEvent.CloneFor(map));
 					else if (value is Array array && !(value is string))
 					{
 						var copy = (Array)array.Clone();

@@ -110,10 +110,10 @@ public class SceneJobTests : OfflineScene
 
 	static Transform Player { get { return PlayerStats.instance.transform; } }
 
-	// Turns the camera stick as a player would: MouseTouchX 45 for 2 s is about 90 degrees.
+	// Holds the camera stick right as a player would, for about 90 degrees in 2 s at the player's sensitivity.
 	static void TurnRight()
 	{
-		CnInputManager.SetAxis("MouseTouchX", 45);
+		CnInputManager.SetAxis("MouseTouchX", 45 / Control.ThirdPersonUserControl.instance.Sensetivity);
 		Play(2f);
 		CnInputManager.SetAxis("MouseTouchX", 0);
 	}
