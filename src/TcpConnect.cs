@@ -134,7 +134,9 @@ public class TcpConnect
 		{
 			Buffer.BlockCopy(_recieveBuffer, 0, array, 0, num);
 			str = Encoding.ASCII.GetString(array);
-			ProcessCommands(str);
+			// Replies that arrive together in one read are handled a line at a time.
+			foreach (string line in str.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+				ProcessCommands(line);
 		}
 		_clientSocket.BeginReceive(_recieveBuffer, 0, _recieveBuffer.Length, SocketFlags.None, ReceiveCallback, null);
 	}
