@@ -38,12 +38,15 @@ public class DataService
     }
 
     /// <summary>
-    /// With notify the item log shows the change. A negative count takes items away.
+    /// With notify the item log shows the change. A negative count takes items away. In multiplayer
+    /// the server is told the item's new count, as it checks and takes the ingredients of a craft.
     /// </summary>
     public void AddItem(int id, int count, bool notify)
     {
         var record = GetRecord(id);
         SetCount(record, record.count + count);
+        if (MySingleton.isMultiplayer)
+            NetworkController.Instance.ChangeItemData(new ItemData { id = id, count = record.count });
         if (notify)
             ItemsLogManager.instance.AddLog(id, count);
     }

@@ -133,6 +133,11 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 		TcpServer.SendCommand(new CmdFinishCraft().Data(PersonInfo.token, deviceIdentifier));
 	}
 
+	public void ChangeItemData(ItemData item)
+	{
+		TcpServer.SendCommand(new CmdChangeItemData().Data(PersonInfo.token, deviceIdentifier, item));
+	}
+
 	public void GetItemData(int itemId)
 	{
 		TcpServer.SendCommand(new CmdGetItemData().Data(PersonInfo.token, deviceIdentifier, itemId));
