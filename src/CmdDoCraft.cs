@@ -86,8 +86,12 @@ public class CmdDoCraft : CommandProcessor
                 
             }
 
-            // Raised after the loop, so it is set even when data is empty.
-            NC.ReadyToStartCraft = true;
+            // A refused craft (error -5: too few ingredients, or a craft running) comes back with
+            // no data, and starts nothing.
+            if (view.data.Length > 0)
+                NC.ReadyToStartCraft = true;
+            else
+                NC.CraftRefused = true;
             return true;
         }
         return false;

@@ -37,6 +37,7 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 	public float CurrentCraftTime;
 	public List<ItemData> ChangedCraftItems;
 	public bool ReadyToStartCraft;
+	public bool CraftRefused;
 	// Read and cleared by CraftManager when the craft tab opens.
 	public bool ReadyToContinueLastCraft;
 
@@ -199,6 +200,12 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 			foreach (ItemData item in ChangedCraftItems)
 				InventoryDB.inventoryDB.AddItem(item.id, item.stackCount - InventoryDB.inventoryDB.GetRecord(item.id).count, true);
 			CraftManager.instance.ContinueCraft(CraftItemId, CraftMultipier, CraftTime, 0f);
+		}
+
+		if (CraftRefused)
+		{
+			CraftRefused = false;
+			CraftManager.instance.CraftFail();
 		}
 
 		if (ItemCrafted)

@@ -249,13 +249,16 @@ namespace GameItems
 				StartCoroutine(crafting);
 			}
 			else
+				CraftFail();
+		}
+
+		public void CraftFail()
+		{
+			ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.CraftFail, () =>
 			{
-				ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.CraftFail, () =>
-				{
-					AdvertiseService.Instance.ShowRewardedVideo(4);
-					ErrorDialog.Instance.SetActive(false);
-				});
-			}
+				AdvertiseService.Instance.ShowRewardedVideo(4);
+				ErrorDialog.Instance.SetActive(false);
+			});
 		}
 
 		public IEnumerator Craft(int id, float craftTime, float currentTime = 0f)
