@@ -345,9 +345,8 @@ namespace GameItems
 			FinishCraft(SingletonMonoBehaviour<NetworkController>.Instance.CraftItemId);
 			foreach (var item in breakItems)
 			{
-				// Each returned item is matched to the first recipe row that uses it as an
-				// ingredient, from any recipe.
-				var craftRecord = craftTable.First(rec => rec.res_id == item.itemId);
+				// Each returned item is matched to its row in the recipe being crafted.
+				var craftRecord = craftTable.First(rec => rec.item_id == SingletonMonoBehaviour<NetworkController>.Instance.CraftItemId && rec.res_id == item.itemId);
 				
 				InventoryDB.inventoryDB.AddItem(craftRecord.res_id, craftRecord.res_count * SingletonMonoBehaviour<NetworkController>.Instance.CraftMultipier, true);
 			}
