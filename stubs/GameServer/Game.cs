@@ -6,8 +6,10 @@
 // getCraftRecord) are the rows of the data file, given as they stand; its craftRecords are the recipes that
 // doCraft, breakCraft and verifyCraftIngridients check against the person's items (an item without recipe
 // rows needs nothing), and its itemParams craftTime (else the largest recipe timer, else --craft-time) is the
-// time of one unit. Rating categories: scoreType 1..5 = scoreVip, scoreSurvival, scoreHunting, scoreResource,
-// scoreSaviour; saveRating adds the sent scores (the client zeroes its totals after each save) per device.
+// time of one unit. A craft ends by its time or by finishCraft; the server then sends endCraft with the item's row
+// on the connection its person last logged in on (newPerson). Rating
+// categories: scoreType 1..5 = scoreVip, scoreSurvival, scoreHunting, scoreResource, scoreSaviour; saveRating adds
+// the sent scores (the client zeroes its totals after each save) per device.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,12 +19,13 @@ using System.Security.Cryptography;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
+using System.Threading.Tasks;
 
-/// <summary>One client connection; endCraft sends no token, so it acts on the last person this connection named.</summary>
+/// <summary>One client connection; Send writes a line of the server's own on it, null once it is closed.</summary>
 sealed class Conn
 {
 	public string Ip;
-	public Game.Person Person;
+	public Func<string, Task> Send;
 }
 
 static class Game
@@ -46,6 +49,8 @@ static class Game
 		public Dictionary<long, Loc> Objects = new Dictionary<long, Loc>();
 		public List<Loc> Track = new List<Loc>();
 		public Craft Craft;
+		/// <summary>The connection the person last logged in on (newPerson); endCraft goes there.</summary>
+		public Conn Conn;
 	}
 
 	/// <summary>ItemDataInfo as the client reads it.</summary>
@@ -89,7 +94,7 @@ static class Game
 		["changeItemsData"] = ChangeItems, ["deleteItemData"] = DeleteItem,
 		["getShopItem"] = (c, q) => Table(c, q, shopItems), ["getSource"] = (c, q) => Table(c, q, sources),
 		["getItemParam"] = (c, q) => Table(c, q, itemParams), ["getCraftRecord"] = (c, q) => Table(c, q, craftRecords),
-		["doCraft"] = DoCraft, ["lastCraft"] = LastCraft, ["endCraft"] = EndCraft, ["finishCraft"] = FinishCraft,
+		["doCraft"] = DoCraft, ["lastCraft"] = LastCraft, ["finishCraft"] = FinishCraft,
 		["breakCraft"] = BreakCraft, ["verifyCraftIngridients"] = VerifyIngredients, ["verifyWorkbenches"] = VerifyWorkbenches,
 		["changeLocation"] = ChangeLocation, ["changeHp"] = ChangeHp, ["doHit"] = DoHit, ["deleteLocation"] = DeleteLocation,
 		["changePersonLocation"] = ChangePersonLocation, ["getLocationList"] = (c, q) => P(c, q).Objects.Values.ToList(),
@@ -154,7 +159,7 @@ static class Game
 	static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 	static List<object> Rows(params object[] rows) => rows.Where(r => r != null).ToList();
 
-	/// <summary>The person named by personToken, remembered as the connection's person.</summary>
+	/// <summary>The person named by personToken.</summary>
 	static Person P(Conn c, JsonObject q)
 	{
 		Person p = persons.FirstOrDefault(x => x.Token == S(q, "personToken"));
@@ -162,7 +167,7 @@ static class Game
 			throw new Fail(Err.ACCOUNT_NOT_FOUND, "no person with this personToken");
 		if (p.IsBan != 0)
 			throw new Fail(Err.ACCOUNT_BANNED, "person banned");
-		return c.Person = p;
+		return p;
 	}
 
 	static JsonArray Table(Conn c, JsonObject q, JsonArray table)
@@ -235,9 +240,9 @@ static class Game
 		Person p = new Person
 		{
 			Id = ++lastPerson, Token = NewToken(), AccountId = a.Id, DeviceId = S(q, "personDeviceId"), Name = S(q, "personName"),
-			Gender = I(q, "personGender"), Skin = S(q, "personSkinColor"), RoomId = I(q, "roomId"), Ip = c.Ip,
+			Gender = I(q, "personGender"), Skin = S(q, "personSkinColor"), RoomId = I(q, "roomId"), Ip = c.Ip, Conn = c,
 		};
-		persons.Add(c.Person = p);
+		persons.Add(p);
 		return Rows(new { personToken = p.Token });
 	}
 
@@ -356,12 +361,25 @@ static class Game
 
 	static double Elapsed(Craft k) => (DateTime.UtcNow - k.Start).TotalSeconds;
 
-	/// <summary>Gives the crafted units to the person and clears the craft.</summary>
+	/// <summary>Gives the crafted units to the person (10 arrows, item 22, a unit, as the client adds them) and clears the craft.</summary>
 	static Item Complete(Person p)
 	{
-		Item row = Give(p, p.Craft.ItemId, p.Craft.Count, p.Craft.RowId);
+		Item row = Give(p, p.Craft.ItemId, (p.Craft.ItemId != 22 ? 1 : 10) * p.Craft.Count, p.Craft.RowId);
 		p.Craft = null;
 		return row;
+	}
+
+	/// <summary>Ends craft k if it still runs: completes it and sends endCraft with the item's row on the person's connection.</summary>
+	static void End(Person p, Craft k)
+	{
+		string line;
+		lock (sync)
+		{
+			if (p.Craft != k)
+				return;
+			line = new JsonObject { ["cmd"] = "endCraft", ["data"] = JsonSerializer.SerializeToNode(Rows(Complete(p)), json) }.ToJsonString();
+		}
+		p.Conn?.Send?.Invoke(line);
 	}
 
 	static Craft Running(Person p) => p?.Craft ?? throw new Fail(Err.LOGIC_ERROR, "no craft in progress");
@@ -372,7 +390,7 @@ static class Game
 		if (p.Craft != null && Elapsed(p.Craft) < p.Craft.Seconds)
 			throw new Fail(Err.LOGIC_ERROR, "a craft is in progress");
 		if (p.Craft != null)
-			Complete(p);
+			End(p, p.Craft);
 		int craftId = I(q, "craftId"), count = Math.Max(1, I(q, "count"));
 		List<(int id, int n)> needs = Needs(craftId, count);
 		CheckIngredients(p, needs);
@@ -391,34 +409,32 @@ static class Game
 			}
 		}
 		long rowId = p.Items.FirstOrDefault(i => i.itemId == craftId)?.itemDataId ?? ++lastItem;
-		p.Craft = new Craft { ItemId = craftId, Count = count, Seconds = UnitSeconds(craftId) * count, RowId = rowId, Start = DateTime.UtcNow, Used = needs };
+		Craft k = p.Craft = new Craft { ItemId = craftId, Count = count, Seconds = UnitSeconds(craftId) * count, RowId = rowId, Start = DateTime.UtcNow, Used = needs };
+		// A craft that ends while its person is away waits for the next lastCraft.
+		Task.Delay(TimeSpan.FromSeconds(k.Seconds)).ContinueWith(_ => { if (p.Conn?.Send != null) End(p, k); });
 		// The client multiplies doCraft's time by the count itself (CraftManager.ContinueCraft).
 		return Rows(new { itemDataId = rowId.ToString(CultureInfo.InvariantCulture), craftTime = UnitSeconds(craftId), itemData = changed });
 	}
 
-	/// <summary>craftTime is the whole craft's seconds and curTime the milliseconds gone; itemId 0 means no craft.</summary>
+	/// <summary>craftTime is the whole craft's seconds and curTime the milliseconds gone; itemId 0 means no craft; one that ended while its person was away ends now, after this reply.</summary>
 	static object LastCraft(Conn c, JsonObject q)
 	{
-		Craft k = P(c, q).Craft;
+		Person p = P(c, q);
+		Craft k = p.Craft;
 		if (k == null)
 			return Rows(new { itemId = 0, count = 0, craftTime = 0, curTime = 0 });
-		return Rows(new { itemId = k.ItemId, count = k.Count, craftTime = k.Seconds, curTime = (int)(Math.Min(Elapsed(k), k.Seconds) * 1000) });
+		object row = new { itemId = k.ItemId, count = k.Count, craftTime = k.Seconds, curTime = (int)(Math.Min(Elapsed(k), k.Seconds) * 1000) };
+		if (Elapsed(k) >= k.Seconds)
+			End(p, k);
+		return Rows(row);
 	}
 
-	static object EndCraft(Conn c, JsonObject q)
-	{
-		Person p = c.Person ?? throw new Fail(Err.ACCOUNT_NOT_FOUND, "endCraft carries no token and this connection has named no person");
-		Craft k = Running(p);
-		if (Elapsed(k) < k.Seconds)
-			throw new Fail(Err.LOGIC_ERROR, $"craft of item {k.ItemId} needs {k.Seconds - Elapsed(k):0.0} s more");
-		return Rows(Complete(p));
-	}
-
+	/// <summary>Skips the rest of the craft: it ends now.</summary>
 	static object FinishCraft(Conn c, JsonObject q)
 	{
 		Person p = P(c, q);
 		int itemId = Running(p).ItemId;
-		Complete(p);
+		End(p, p.Craft);
 		return Rows(new { itemId });
 	}
 

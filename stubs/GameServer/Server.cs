@@ -6,8 +6,8 @@
 // TcpConnect matches a reply to the first pending command whose CommandName equals the text after the
 // first `"cmd":"`, so "cmd" comes first and the JSON is compact. With a key both sides send each line as
 // base64(AES-CBC-PKCS7(UTF-8 line + '\n', key = UTF-8 KEY, iv = UTF-8 IV)) + '\n'. Without one, TcpConnect
-// takes each socket read as a single reply, so plain replies on one connection are sent at least --gap ms
-// apart (30 by default) lest two arrive in one read.
+// takes the lines of each socket read but not a line split over two reads, so plain replies on one connection are
+// sent at least --gap ms apart (30 by default). Lines of the server's own (endCraft, Game.End) go the same way.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,10 +73,33 @@ static class Server
 		if (aes != null)
 			aes.Key = key;
 		DateTime lastSend = DateTime.MinValue;
+		SemaphoreSlim writing = new SemaphoreSlim(1);
+		NetworkStream stream = client.GetStream();
+		async Task Write(string line)
+		{
+			byte[] outBytes = aes == null
+				? Encoding.UTF8.GetBytes(line + "\n")
+				: Encoding.UTF8.GetBytes(Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(line + "\n"), iv)) + "\n");
+			if (aes == null)
+			{
+				TimeSpan wait = lastSend.AddMilliseconds(gap) - DateTime.UtcNow;
+				if (wait > TimeSpan.Zero)
+					await Task.Delay(wait);
+			}
+			await stream.WriteAsync(outBytes);
+			lastSend = DateTime.UtcNow;
+		}
+		conn.Send = async line =>
+		{
+			await writing.WaitAsync();
+			try { await Write(line); Log(port, "sent " + line); }
+			catch (Exception e) { Log(port, "not sent: " + e.Message); }
+			finally { writing.Release(); }
+		};
 		try
 		{
 			using (client)
-			using (NetworkStream stream = client.GetStream())
+			using (stream)
 			{
 				byte[] buffer = new byte[65536];
 				MemoryStream pending = new MemoryStream();
@@ -99,19 +122,15 @@ static class Server
 							try { line = Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(line), iv)).Trim(); }
 							catch (Exception e) { Log(port, "undecryptable line dropped: " + e.Message); continue; }
 						}
-						string reply = Game.Handle(conn, line, out string summary);
-						Log(port, summary);
-						byte[] outBytes = aes == null
-							? Encoding.UTF8.GetBytes(reply + "\n")
-							: Encoding.UTF8.GetBytes(Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(reply + "\n"), iv)) + "\n");
-						if (aes == null)
+						// Held from the request to its reply, so a line that the request has the server send comes after the reply.
+						await writing.WaitAsync();
+						try
 						{
-							TimeSpan wait = lastSend.AddMilliseconds(gap) - DateTime.UtcNow;
-							if (wait > TimeSpan.Zero)
-								await Task.Delay(wait);
+							string reply = Game.Handle(conn, line, out string summary);
+							Log(port, summary);
+							await Write(reply);
 						}
-						await stream.WriteAsync(outBytes);
-						lastSend = DateTime.UtcNow;
+						finally { writing.Release(); }
 					}
 					pending.SetLength(0);
 					pending.Write(bytes, start, bytes.Length - start);
@@ -120,6 +139,7 @@ static class Server
 		}
 		catch (IOException) { }
 		catch (SocketException) { }
+		conn.Send = null;
 	}
 
 	static readonly object logLock = new object();
