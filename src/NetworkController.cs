@@ -112,6 +112,8 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 		TcpServer.SendCommand(new CmdGetSource().Data(token, deviceIdentifier));
 		TcpServer.SendCommand(new CmdGetLocationList().Data(token, deviceIdentifier));
 		TcpServer.SendCommand(new CmdLastCraft().Data(token, deviceIdentifier));
+		// A craft that lastCraft finds still running ends with the server's endCraft, as in DoCraft.
+		TcpServer.RegisterCommand(new CmdEndCraft().Data());
 		TcpServer.SendCommand(new CmdVerifyWorkbenches().Data(token, deviceIdentifier, CraftManager.instance.enabledWorkbenches));
 	}
 

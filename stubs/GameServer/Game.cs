@@ -7,7 +7,7 @@
 // doCraft, breakCraft and verifyCraftIngridients check against the person's items (an item without recipe
 // rows needs nothing), and its itemParams craftTime (else the largest recipe timer, else --craft-time) is the
 // time of one unit. A craft ends by its time or by finishCraft; the server then sends endCraft with the item's row
-// on the connection its person last logged in on (newPerson). Rating
+// on the connection its person last logged in on (newPerson, which gives a device its person back). Rating
 // categories: scoreType 1..5 = scoreVip, scoreSurvival, scoreHunting, scoreResource, scoreSaviour; saveRating adds
 // the sent scores (the client zeroes its totals after each save) per device.
 using System;
@@ -234,15 +234,15 @@ static class Game
 		return Rows(new { accountId = (long)a.Id });
 	}
 
+	/// <summary>The account's person on this device, as newAccount gives a device its account back; else a new one.</summary>
 	static object NewPerson(Conn c, JsonObject q)
 	{
 		Account a = accounts.FirstOrDefault(x => x.Token == S(q, "accountToken")) ?? throw new Fail(Err.ACCOUNT_NOT_FOUND, "no account with this accountToken");
-		Person p = new Person
-		{
-			Id = ++lastPerson, Token = NewToken(), AccountId = a.Id, DeviceId = S(q, "personDeviceId"), Name = S(q, "personName"),
-			Gender = I(q, "personGender"), Skin = S(q, "personSkinColor"), RoomId = I(q, "roomId"), Ip = c.Ip, Conn = c,
-		};
-		persons.Add(p);
+		string device = S(q, "personDeviceId");
+		Person p = persons.LastOrDefault(x => device != "" && x.AccountId == a.Id && x.DeviceId == device);
+		if (p == null)
+			persons.Add(p = new Person { Id = ++lastPerson, Token = NewToken(), AccountId = a.Id, DeviceId = device });
+		(p.Name, p.Gender, p.Skin, p.RoomId, p.Ip, p.Conn) = (S(q, "personName"), I(q, "personGender"), S(q, "personSkinColor"), I(q, "roomId"), c.Ip, c);
 		return Rows(new { personToken = p.Token });
 	}
 
