@@ -37,6 +37,7 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 	public float CurrentCraftTime;
 	public List<ItemData> ChangedCraftItems;
 	public bool ReadyToStartCraft;
+	public bool CraftRefused;
 	// Read and cleared by CraftManager when the craft tab opens.
 	public bool ReadyToContinueLastCraft;
 
@@ -111,6 +112,8 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 		TcpServer.SendCommand(new CmdGetSource().Data(token, deviceIdentifier));
 		TcpServer.SendCommand(new CmdGetLocationList().Data(token, deviceIdentifier));
 		TcpServer.SendCommand(new CmdLastCraft().Data(token, deviceIdentifier));
+		// A craft that lastCraft finds still running ends with the server's endCraft, as in DoCraft.
+		TcpServer.RegisterCommand(new CmdEndCraft().Data());
 		TcpServer.SendCommand(new CmdVerifyWorkbenches().Data(token, deviceIdentifier, CraftManager.instance.enabledWorkbenches));
 	}
 
@@ -131,6 +134,11 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 	public void FinishCraft()
 	{
 		TcpServer.SendCommand(new CmdFinishCraft().Data(PersonInfo.token, deviceIdentifier));
+	}
+
+	public void ChangeItemData(ItemData item)
+	{
+		TcpServer.SendCommand(new CmdChangeItemData().Data(PersonInfo.token, deviceIdentifier, item));
 	}
 
 	public void GetItemData(int itemId)
@@ -194,6 +202,12 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 			foreach (ItemData item in ChangedCraftItems)
 				InventoryDB.inventoryDB.AddItem(item.id, item.stackCount - InventoryDB.inventoryDB.GetRecord(item.id).count, true);
 			CraftManager.instance.ContinueCraft(CraftItemId, CraftMultipier, CraftTime, 0f);
+		}
+
+		if (CraftRefused)
+		{
+			CraftRefused = false;
+			CraftManager.instance.CraftFail();
 		}
 
 		if (ItemCrafted)

@@ -249,13 +249,16 @@ namespace GameItems
 				StartCoroutine(crafting);
 			}
 			else
+				CraftFail();
+		}
+
+		public void CraftFail()
+		{
+			ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.CraftFail, () =>
 			{
-				ErrorDialog.Instance.SetError(ErrorDialog.ErrorType.CraftFail, () =>
-				{
-					AdvertiseService.Instance.ShowRewardedVideo(4);
-					ErrorDialog.Instance.SetActive(false);
-				});
-			}
+				AdvertiseService.Instance.ShowRewardedVideo(4);
+				ErrorDialog.Instance.SetActive(false);
+			});
 		}
 
 		public IEnumerator Craft(int id, float craftTime, float currentTime = 0f)
@@ -342,9 +345,8 @@ namespace GameItems
 			FinishCraft(SingletonMonoBehaviour<NetworkController>.Instance.CraftItemId);
 			foreach (var item in breakItems)
 			{
-				// Each returned item is matched to the first recipe row that uses it as an
-				// ingredient, from any recipe.
-				var craftRecord = craftTable.First(rec => rec.res_id == item.itemId);
+				// Each returned item is matched to its row in the recipe being crafted.
+				var craftRecord = craftTable.First(rec => rec.item_id == SingletonMonoBehaviour<NetworkController>.Instance.CraftItemId && rec.res_id == item.itemId);
 				
 				InventoryDB.inventoryDB.AddItem(craftRecord.res_id, craftRecord.res_count * SingletonMonoBehaviour<NetworkController>.Instance.CraftMultipier, true);
 			}
