@@ -78,21 +78,22 @@ public class ServerCraftTests : OfflineScene, IDisposable
 	// Again on the data of persistentDataPath when given, as the game starts again on a device.
 	static string Login(string persistentDataPath = null)
 	{
-		persistentDataPath = persistentDataPath == null ? BuildOffline() : GameScene.Build(persistentDataPath);
+		persistentDataPath = BuildOffline(persistentDataPath);
+		Engine.Step(Frame); // the game scene
 		var net = NetworkController.Instance;
 		Assert.True(Until(() => net.EnableWorkbenches != 0 && !net.WorkbenchesVerified && !net.CraftRecordReady, 10), "no login");
 		Assert.True(MySingleton.isMultiplayer);
 		return persistentDataPath;
 	}
 
-	// The craft panel: open the tab, list the recipes, pick the item's slot, press craft.
+	static void Tap(string parent, string name) { GameObject.Find(parent).transform.Find(name).GetComponent<Button>().onClick.Invoke(); }
+
+	// The craft panel: open the tab (it lists the recipes), tap the item's slot, tap craft.
 	static void Craft(int id)
 	{
-		var ui = InterfaceController.Instance;
-		ui.SetActiveTab(ui.PlayerTabs[1]);
-		CraftManager.instance.CreatSlots(0);
-		GameObject.Find("Slots").GetComponentsInChildren<CraftSlot>().Single(s => s.items[0].id == id).SetActive();
-		CraftManager.instance.CraftItem();
+		Tap("TabButtons", "Craft");
+		GameObject.Find("Slots").GetComponentsInChildren<CraftSlot>().Single(s => s.items[0].id == id).GetComponent<Button>().onClick.Invoke();
+		Tap("CraftTab", "CraftButton");
 	}
 
 	static bool Crafting { get { return GameObject.Find("CraftIndicator") != null; } }
@@ -137,7 +138,7 @@ public class ServerCraftTests : OfflineScene, IDisposable
 		Assert.True(Until(() => Crafting, 5), "no craft started");
 
 		var clock = Stopwatch.StartNew();
-		CraftManager.instance.SkipForGold();
+		Tap("CraftIndicator", "SkipForGold");
 		GameObject.Find("Accept").GetComponent<Button>().onClick.Invoke();
 		Assert.True(Until(() => Count(Hook) == 1 && !Crafting, 5), "no hook arrived");
 		Assert.True(clock.Elapsed.TotalSeconds < 4, "the hook took its whole craft time (6 s)");
@@ -172,7 +173,7 @@ public class ServerCraftTests : OfflineScene, IDisposable
 		Craft(Hook);
 		Assert.True(Until(() => Count(Cane) == 2 && Crafting, 5), "no craft started");
 
-		CraftManager.instance.Cancel();
+		Tap("CraftIndicator", "Cancel");
 		Assert.True(Until(() => Count(Cane) != 2, 5), "nothing came back");
 		Assert.False(Crafting);
 		Play(0.2f);
@@ -196,8 +197,7 @@ public class ServerCraftTests : OfflineScene, IDisposable
 			UnityEngine.Object.DestroyImmediate(t.root.gameObject);
 		Login(data);
 		Assert.False(Crafting);
-		var ui = InterfaceController.Instance;
-		ui.SetActiveTab(ui.PlayerTabs[1]);
+		Tap("TabButtons", "Craft");
 		Assert.True(Crafting);
 		Assert.True(Until(() => Count(Arrows) == 10 && !Crafting, 6), "the craft did not end with its arrows");
 		Assert.Equal(10, ServerCount(Arrows));
