@@ -11,38 +11,9 @@ using Xunit;
 [Collection("Engine")]
 public class CraftSceneTests : OfflineScene
 {
-	const float Frame = 1f / 30;
-
 	static InventoryDB_Record Record(AllItems item) { return InventoryDB.inventoryDB.GetRecord((int)item); }
 	static int Count(AllItems item) { return Record(item).count; }
 	static void Give(AllItems item, int count) { InventoryDB.inventoryDB.AddItem((int)item, count, false); }
-
-	// The game scene offline, played until the player has spawned and started.
-	static void BuildScene()
-	{
-		BuildOffline();
-		Engine.Run(1f);
-	}
-
-	// Plays frames; the animation's AttackMarker curve follows the swing, draw or scoop parameter, as the clips
-	// drive it in Unity.
-	static void Play(float seconds)
-	{
-		for (float t = 0; t < seconds; t += Frame)
-		{
-			var anim = PlayerAttack.instance.anim;
-			anim.SetFloat("AttackMarker", Math.Max(anim.GetFloat("Attack"), Math.Max(anim.GetFloat("Bow"), anim.GetFloat("ReverseAttack"))));
-			Engine.Step(Frame);
-		}
-	}
-
-	// Taps the button name under parent; a player can tap only what is shown.
-	static void Tap(string parent, string name)
-	{
-		var button = GameObject.Find(parent).transform.Find(name).gameObject;
-		Assert.True(button.activeInHierarchy, parent + "/" + name + " is hidden");
-		button.GetComponent<Button>().onClick.Invoke();
-	}
 
 	static int[] Slots(string root) { return GameObject.Find(root).GetComponentsInChildren<BaseSlot>().Select(s => s.items[0].id).OrderBy(id => id).ToArray(); }
 
@@ -52,20 +23,6 @@ public class CraftSceneTests : OfflineScene
 	}
 
 	static bool DialogShown { get { return GameObject.Find("ErrorDialog").transform.Find("Box").gameObject.activeSelf; } }
-
-	// Puts the player's feet at feet, lets it settle and turns the first-person camera onto target.
-	static void StandAndAim(Vector3 feet, Vector3 target)
-	{
-		PlayerStats.instance.transform.position = feet;
-		Play(0.5f);
-		Aim(target);
-	}
-
-	static void Aim(Vector3 target)
-	{
-		var camera = PlayerAttack.instance.cameraTransform;
-		camera.rotation = Quaternion.LookRotation(target - camera.position);
-	}
 
 	[Fact]
 	public void CraftPanelFiltersCraftsTwiceAsManyCancelsAndSkipsByAnAd()

@@ -1,11 +1,57 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
 
 // The scene the start builds (start/GameScene.cs), played offline on src/StreamingAssets and removed after each test.
 public abstract class OfflineScene : IDisposable
 {
+	protected const float Frame = 1f / 30;
+
 	readonly string contentUrl = ContentManager.sourceURL;
+
+	// The game scene offline on src/StreamingAssets, played until the player has spawned and started.
+	protected static string BuildScene(string persistentDataPath = null)
+	{
+		var data = BuildOffline(persistentDataPath);
+		Engine.Run(1f);
+		return data;
+	}
+
+	// Plays frames; the animation's AttackMarker curve follows the swing, draw or scoop parameter, as the clips
+	// drive it in Unity.
+	protected static void Play(float seconds)
+	{
+		for (float t = 0; t < seconds; t += Frame)
+		{
+			var anim = PlayerAttack.instance.anim;
+			anim.SetFloat("AttackMarker", Math.Max(anim.GetFloat("Attack"), Math.Max(anim.GetFloat("Bow"), anim.GetFloat("ReverseAttack"))));
+			Engine.Step(Frame);
+		}
+	}
+
+	// Puts the player's feet at feet, lets it settle and turns the first-person camera onto target.
+	protected static void StandAndAim(Vector3 feet, Vector3 target)
+	{
+		PlayerStats.instance.transform.position = feet;
+		Play(0.5f);
+		Aim(target);
+	}
+
+	// Taps the button name under parent; a player can tap only what is shown.
+	protected static void Tap(string parent, string name)
+	{
+		var button = GameObject.Find(parent).transform.Find(name).gameObject;
+		Assert.True(button.activeInHierarchy, parent + "/" + name + " is hidden");
+		button.GetComponent<Button>().onClick.Invoke();
+	}
+
+	protected static void Aim(Vector3 target)
+	{
+		var camera = PlayerAttack.instance.cameraTransform;
+		camera.rotation = Quaternion.LookRotation(target - camera.position);
+	}
 
 	// The game scene offline: the content screen's PlayOffline pressed at once, the game scene comes next frame.
 	protected static string BuildOffline(string persistentDataPath = null)

@@ -12,36 +12,7 @@ using Xunit;
 [Collection("Engine")]
 public class SceneJobTests : OfflineScene
 {
-	const float Frame = 1f / 30;
-
 	static int Count(int id) { return InventoryDB.inventoryDB.GetRecord(id).count; }
-
-	// The game scene offline on src/StreamingAssets, played until the player has spawned and started.
-	static void BuildScene()
-	{
-		BuildOffline();
-		Engine.Run(1f);
-	}
-
-	// Plays frames; the animation's AttackMarker curve follows the Attack parameter, as the swing's clip drives it in Unity.
-	static void Play(float seconds)
-	{
-		for (float t = 0; t < seconds; t += Frame)
-		{
-			var anim = PlayerAttack.instance.anim;
-			anim.SetFloat("AttackMarker", anim.GetFloat("Attack"));
-			Engine.Step(Frame);
-		}
-	}
-
-	// Puts the player's feet at feet, lets it settle and turns the first-person camera onto target.
-	static void StandAndAim(Vector3 feet, Vector3 target)
-	{
-		PlayerStats.instance.transform.position = feet;
-		Play(0.5f);
-		var camera = PlayerAttack.instance.cameraTransform;
-		camera.rotation = Quaternion.LookRotation(target - camera.position);
-	}
 
 	[Fact]
 	public void HittingATreeWithACaneDropsIntoTheInventory()
@@ -72,12 +43,10 @@ public class SceneJobTests : OfflineScene
 		inventory.AddItem((int)AllItems.Cane, 2, false);
 		inventory.AddItem((int)AllItems.Plant, 1, false);
 
-		// The craft panel: open the tab, list the recipes, pick the arrows' slot, press craft.
-		var ui = InterfaceController.Instance;
-		ui.SetActiveTab(ui.PlayerTabs[1]);
-		CraftManager.instance.CreatSlots(0);
-		GameObject.Find("Slots").GetComponentsInChildren<CraftSlot>().Single(s => s.items[0].id == 22).SetActive();
-		CraftManager.instance.CraftItem();
+		// The craft panel: open the tab (it lists the recipes), tap the arrows' slot, tap craft.
+		Tap("TabButtons", "Craft");
+		GameObject.Find("Slots").GetComponentsInChildren<CraftSlot>().Single(s => s.items[0].id == 22).GetComponent<Button>().onClick.Invoke();
+		Tap("CraftTab", "CraftButton");
 
 		Assert.Equal(0, Count((int)AllItems.Cane));
 		Assert.Equal(0, Count((int)AllItems.Plant));

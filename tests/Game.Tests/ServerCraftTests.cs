@@ -18,7 +18,6 @@ using Xunit;
 [Collection("Engine")]
 public class ServerCraftTests : OfflineScene, IDisposable
 {
-	const float Frame = 1f / 30;
 	const int Cane = (int)AllItems.Cane, Plant = (int)AllItems.Plant, Hook = (int)AllItems.FishingHook, Arrows = (int)AllItems.MakeshiftWoodenArrows;
 
 	readonly int serverPort = NetworkController.serverPort, ratingPort = NetworkController.ratingPort;
@@ -72,7 +71,7 @@ public class ServerCraftTests : OfflineScene, IDisposable
 		return true;
 	}
 
-	static void Play(float seconds) { Until(() => false, seconds); }
+	static new void Play(float seconds) { Until(() => false, seconds); }
 
 	// The game scene in multiplayer, played until the person is logged in and the last of its data (the workbenches) is in.
 	// Again on the data of persistentDataPath when given, as the game starts again on a device.
@@ -85,8 +84,6 @@ public class ServerCraftTests : OfflineScene, IDisposable
 		Assert.True(MySingleton.isMultiplayer);
 		return persistentDataPath;
 	}
-
-	static void Tap(string parent, string name) { GameObject.Find(parent).transform.Find(name).GetComponent<Button>().onClick.Invoke(); }
 
 	// The craft panel: open the tab (it lists the recipes), tap the item's slot, tap craft.
 	static void Craft(int id)

@@ -19,15 +19,6 @@ using Xunit;
 [Collection("Engine")]
 public class ServicesSceneTests : OfflineScene
 {
-	const float Frame = 1f / 30;
-
-	static string BuildScene(string persistentDataPath = null)
-	{
-		var data = BuildOffline(persistentDataPath);
-		Engine.Run(1f);
-		return data;
-	}
-
 	// Signed in to Google Play or not; the connection is kept over scene loads, not over a restart.
 	static bool SignedIn { set { SA.Common.Pattern.Singleton<GooglePlayConnection>.Instance.IsConnected = value; } }
 
