@@ -18,6 +18,13 @@ namespace UnityEngine
 		static readonly List<(MonoBehaviour owner, string method, float time, float rate)> invokes = new List<(MonoBehaviour, string, float, float)>();
 		static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
 		internal static readonly List<Action> pending = new List<Action>();
+
+		// Like Unity, an exception no one catches on another thread (a socket callback, say) is logged and the game
+		// plays on; the .NET host would end the process.
+		static Engine()
+		{
+			System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; });
+		}
 		static float fixedAccumulator;
 		public static bool quitRequested { get; internal set; }
 
