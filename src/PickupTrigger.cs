@@ -47,7 +47,7 @@ public class PickupTrigger : MonoBehaviour
 	public void RemoveExtras()
 	{
 		icons.RemoveAll((IInteractable x) => x == null);
-		icons.RemoveAll((IInteractable x) => !x.canInteract || !x.icon.activeInHierarchy);
+		icons.RemoveAll((IInteractable x) => !x.canInteract || x.icon == null || !x.icon.activeInHierarchy);
 		InterfaceController.Instance._playerControls.use.SetActive(icons.Count != 0);
 		SetIconColor();
 	}

@@ -346,9 +346,10 @@ namespace UnityEngine
 			Vector3 a = x.min, b = x.max, c = y.min, d = y.max;
 			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
 		}
+		// Like Unity, nothing is sent with a collider that has been destroyed.
 		static void Message(Collider to, Collider other, string message)
 		{
-			if (!to.Usable) return;
+			if (!to.Usable || other.destroyed) return;
 			foreach (var c in to.gameObject.components.ToArray()) if (!c.destroyed) Engine.Send(c, message, other);
 		}
 	}
