@@ -7,7 +7,8 @@
 // doCraft, breakCraft and verifyCraftIngridients check against the person's items (an item without recipe
 // rows needs nothing), and its itemParams craftTime (else the largest recipe timer, else --craft-time) is the
 // time of one unit. A craft ends by its time or by finishCraft; the server then sends endCraft with the item's row
-// on the connection its person last logged in on (newPerson, which gives a device its person back). Rating
+// on the connection that last asked its person's lastCraft (a person logging in with newPerson, which gives a device
+// its person back, is away until then). Rating
 // categories: scoreType 1..5 = scoreVip, scoreSurvival, scoreHunting, scoreResource, scoreSaviour; saveRating adds
 // the sent scores (the client zeroes its totals after each save) per device.
 using System;
@@ -49,7 +50,7 @@ static class Game
 		public Dictionary<long, Loc> Objects = new Dictionary<long, Loc>();
 		public List<Loc> Track = new List<Loc>();
 		public Craft Craft;
-		/// <summary>The connection the person last logged in on (newPerson); endCraft goes there.</summary>
+		/// <summary>The connection that last asked lastCraft, none from newPerson until then; endCraft goes there.</summary>
 		public Conn Conn;
 	}
 
@@ -242,7 +243,7 @@ static class Game
 		Person p = persons.LastOrDefault(x => device != "" && x.AccountId == a.Id && x.DeviceId == device);
 		if (p == null)
 			persons.Add(p = new Person { Id = ++lastPerson, Token = NewToken(), AccountId = a.Id, DeviceId = device });
-		(p.Name, p.Gender, p.Skin, p.RoomId, p.Ip, p.Conn) = (S(q, "personName"), I(q, "personGender"), S(q, "personSkinColor"), I(q, "roomId"), c.Ip, c);
+		(p.Name, p.Gender, p.Skin, p.RoomId, p.Ip, p.Conn) = (S(q, "personName"), I(q, "personGender"), S(q, "personSkinColor"), I(q, "roomId"), c.Ip, null);
 		return Rows(new { personToken = p.Token });
 	}
 
@@ -420,6 +421,7 @@ static class Game
 	static object LastCraft(Conn c, JsonObject q)
 	{
 		Person p = P(c, q);
+		p.Conn = c;
 		Craft k = p.Craft;
 		if (k == null)
 			return Rows(new { itemId = 0, count = 0, craftTime = 0, curTime = 0 });
