@@ -62,8 +62,15 @@ public class SaveController : MonoBehaviour
 			onLoad();
 	}
 
+	// A save once written is marked, so the menu's play continues it rather than beginning one.
+	public static bool HasSave(int saveId)
+	{
+		return GetKey<int>("SAVED", saveId) == 1;
+	}
+
 	private void Save()
 	{
+		WriteKey("SAVED", 1, MySingleton.saveID);
 		if (onSaveID != null)
 			onSaveID(MySingleton.saveID);
 	}

@@ -32,11 +32,13 @@ static class Program
 		for (int i = 1; i <= tenths && !Engine.quitRequested; i++)
 		{
 			Engine.Run(0.1f);
-			// The player on the content screen: Play once ContentManager has the content, PlayOffline once it is offline.
-			if (!playing && (GameScene.Play.gameObject.activeSelf || !ContentManager.conected))
+			// The player: the menu's Play once ContentManager has the content, the content screen's PlayOffline once it
+			// is offline; only a button that is shown.
+			var play = ContentManager.conected ? GameScene.ContentPlay.gameObject.activeSelf ? GameScene.Play : null : GameScene.PlayOffline;
+			if (!playing && play && play.gameObject.activeInHierarchy)
 			{
-				Debug.Log("[host] pressing " + (ContentManager.conected ? "Play" : "PlayOffline"));
-				(ContentManager.conected ? GameScene.Play : GameScene.PlayOffline).onClick.Invoke();
+				Debug.Log("[host] pressing " + play.name + " of " + play.transform.root.name);
+				play.onClick.Invoke();
 				playing = true;
 			}
 			var ahead = i * 100 - (int)clock.ElapsedMilliseconds;

@@ -36,11 +36,12 @@ public class CraftSceneTests : OfflineScene
 		Assert.Equal(new[] { 5, 16, 22 }, Slots("Slots"));
 
 		TapSlot("Slots", AllItems.MakeshiftWoodenArrows);
-		Tap("CraftTab", "More");
+		Tap("CraftButton", "More");
 		Assert.Equal("2", GameObject.Find("Multiplier").GetComponent<Text>().text);
 		Tap("CraftTab", "CraftButton");
 		Assert.Equal(4, Count(AllItems.Cane));
 		Assert.Equal(0, Count(AllItems.Plant));
+		Assert.Null(GameObject.Find("More")); // the quantity stays as the craft took it
 		Play(2f);
 		Tap("CraftIndicator", "Cancel");
 		Assert.Equal(8, Count(AllItems.Cane));
@@ -162,6 +163,8 @@ public class CraftSceneTests : OfflineScene
 	public void AtThePotByTheLitFireACookButtonCooksAndTheFireWarms()
 	{
 		BuildScene();
+		Tap("TabButtons", "Cooking");
+		Assert.Null(GameObject.Find("Soup")); // no pot near
 		TOD_Sky.Instance.Cycle.DateTime = new DateTime(2000, 1, 1, 23, 0, 0);
 		var stats = PlayerStats.instance;
 		stats.transform.position = GameObject.Find("CookingPot").transform.position;
@@ -171,7 +174,6 @@ public class CraftSceneTests : OfflineScene
 
 		Give(AllItems.Plant, 2);
 		Give(AllItems.Water, 1);
-		Tap("TabButtons", "Cooking");
 		Tap("CookingTab", "Soup");
 		Assert.Equal(1, Count(AllItems.Soup));
 		Assert.Equal(0, Count(AllItems.Plant));
@@ -182,6 +184,12 @@ public class CraftSceneTests : OfflineScene
 		Tap("Box", "Accept");
 		Assert.True(GameObject.Find("ResourcesTab").activeSelf);
 		Assert.Equal(1, Count(AllItems.Soup));
+
+		Tap("TabButtons", "Cooking");
+		stats.transform.position += new Vector3(10, 0, 0);
+		Play(0.5f);
+		Assert.Null(GameObject.Find("Soup"));
+		Assert.Empty(exceptions);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +11,16 @@ public abstract class OfflineScene : IDisposable
 	protected const float Frame = 1f / 30;
 
 	readonly string contentUrl = ContentManager.sourceURL;
+
+	// The exceptions the game logs while the test plays.
+	protected readonly List<string> exceptions = new List<string>();
+	readonly Application.LogCallback listen;
+
+	protected OfflineScene()
+	{
+		listen = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
+		Application.logMessageReceived += listen;
+	}
 
 	// The game scene offline on src/StreamingAssets, played until the player has spawned and started.
 	protected static string BuildScene(string persistentDataPath = null)
@@ -57,25 +68,41 @@ public abstract class OfflineScene : IDisposable
 	protected static string BuildOffline(string persistentDataPath = null)
 	{
 		var data = Build("http://127.0.0.1:1/", persistentDataPath);
-		GameScene.PlayOffline.onClick.Invoke();
+		Tap("Panel", "PlayOffline");
 		return data;
 	}
 
-	// The content screen, ContentManager downloading from contentUrl.
+	// The content screen, ContentManager downloading from contentUrl and loading the menu (on the next frame) as
+	// at the app's start.
 	protected static string Build(string contentUrl, string persistentDataPath = null)
 	{
 		ContentManager.sourceURL = contentUrl;
+		ContentManager.isStarted = false;
 		foreach (var cache in new[] { "_sourceBalance", "_shopBalance", "_animalsXml" })
 			typeof(BalanceManager).GetField(cache, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		UnityEngine.Random.InitState(5);
 		return GameScene.Build(persistentDataPath);
 	}
 
-	public void Dispose()
+	// The app quits (its scene saves) and all its objects go, so that it can start again.
+	protected static void Quit()
 	{
-		ContentManager.sourceURL = contentUrl;
-		// Every root; destroying one can make a singleton create itself again, so until none is left.
+		Application.Quit();
+		typeof(Engine).GetProperty(nameof(Engine.quitRequested)).SetValue(null, false);
+		DestroyAll();
+	}
+
+	// Every root; destroying one can make a singleton create itself again, so until none is left.
+	protected static void DestroyAll()
+	{
 		for (Transform t; (t = UnityEngine.Object.FindObjectOfType<Transform>()) != null;)
 			UnityEngine.Object.DestroyImmediate(t.root.gameObject);
+	}
+
+	public void Dispose()
+	{
+		Application.logMessageReceived -= listen;
+		ContentManager.sourceURL = contentUrl;
+		DestroyAll();
 	}
 }

@@ -36,6 +36,37 @@ public class SceneJobTests : OfflineScene
 	}
 
 	[Fact]
+	public void ATreeFelledBesideAWolfGoesWithoutAThrow()
+	{
+		BuildScene();
+		EquipSystem.Instance.Equip((int)AllItems.Cane);
+		var tree = GameObject.Find("Tree").GetComponent<EnvironmentItemSource>();
+		UnityEngine.Object.FindObjectOfType<SmartAIGroup>().Ai[0].transform.position = tree.transform.position + new Vector3(4, 0.5f, 0);
+		StandAndAim(tree.transform.position - Vector3.forward * 1.5f, tree.transform.position + Vector3.up * 1.6f);
+		tree.health = 6; // the last hit
+		PlayerAttack.OnClick(Vector3.zero);
+		Play(1f);
+		Assert.False(tree);
+		Assert.Empty(exceptions);
+	}
+
+	[Fact]
+	public void AtNightTheUseButtonSleepsInTheBedTillMorning()
+	{
+		BuildScene();
+		TOD_Sky.Instance.Cycle.DateTime = new DateTime(2000, 1, 1, 23, 0, 0);
+		PlayerStats.instance.health_Level = 50;
+		Player.position = GameObject.Find("Bed").transform.position + new Vector3(1.5f, 0, 0);
+		Play(0.5f);
+		Tap("Controls", "Use");
+		Play(1.6f);
+		Assert.InRange(TOD_Sky.Instance.Cycle.DateTime.Hour, 7, 8);
+		Assert.Equal(PlayerStats.maxHealth, PlayerStats.instance.health_Level);
+		Assert.Null(GameObject.Find("Use"));
+		Assert.Empty(exceptions);
+	}
+
+	[Fact]
 	public void CraftingArrowsTakesTheIngredientsAndGivesTenAfterTheCraftTime()
 	{
 		BuildScene();

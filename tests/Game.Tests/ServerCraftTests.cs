@@ -22,8 +22,6 @@ public class ServerCraftTests : OfflineScene, IDisposable
 
 	readonly int serverPort = NetworkController.serverPort, ratingPort = NetworkController.ratingPort;
 	readonly Process server;
-	readonly List<string> exceptions = new List<string>();
-	readonly Application.LogCallback listen;
 
 	public ServerCraftTests()
 	{
@@ -40,13 +38,10 @@ public class ServerCraftTests : OfflineScene, IDisposable
 		NetworkController.serverPort = ports[0];
 		NetworkController.ratingPort = ports[1];
 		MySingleton.isMultiplayerEnabled = true;
-		listen = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
-		Application.logMessageReceived += listen;
 	}
 
 	public new void Dispose()
 	{
-		Application.logMessageReceived -= listen;
 		base.Dispose();
 		MySingleton.isMultiplayerEnabled = MySingleton.isMultiplayer = false;
 		NetworkController.serverPort = serverPort;
@@ -190,14 +185,36 @@ public class ServerCraftTests : OfflineScene, IDisposable
 		Play(1);
 
 		// Quit: the scene goes; the next start finds the same device's person and its craft.
-		for (Transform t; (t = UnityEngine.Object.FindObjectOfType<Transform>()) != null;)
-			UnityEngine.Object.DestroyImmediate(t.root.gameObject);
+		DestroyAll();
 		Login(data);
 		Assert.False(Crafting);
 		Tap("TabButtons", "Craft");
 		Assert.True(Crafting);
 		Assert.True(Until(() => Count(Arrows) == 10 && !Crafting, 6), "the craft did not end with its arrows");
 		Assert.Equal(10, ServerCount(Arrows));
+	}
+
+	[Fact]
+	public void ACraftEndingDuringARestartArrivesAfterTheLogin()
+	{
+		string data = Login();
+		InventoryDB.inventoryDB.AddItem(Cane, 2, false);
+		InventoryDB.inventoryDB.AddItem(Plant, 1, false);
+		Craft(Arrows);
+		var clock = Stopwatch.StartNew();
+		Assert.True(Until(() => Count(Cane) == 0 && Crafting, 5), "no craft started");
+
+		// The next start: the person is back (newPerson) before the arrows' 4 s end, and its data is asked for after.
+		DestroyAll();
+		BuildOffline(data);
+		Engine.Step(Frame);
+		var net = NetworkController.Instance;
+		Assert.True(Until(() => net.PersonInfo.token != null, 3), "no person");
+		Assert.True(clock.Elapsed.TotalSeconds < 4, "the craft ended before the person was back");
+		Thread.Sleep(4500 - (int)clock.ElapsedMilliseconds);
+		Assert.True(Until(() => Count(Arrows) == 10, 5), "the arrows did not arrive");
+		Assert.Equal(10, ServerCount(Arrows));
+		Assert.Empty(exceptions);
 	}
 }
 

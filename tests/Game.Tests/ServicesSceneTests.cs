@@ -193,6 +193,17 @@ public class ServicesSceneTests : OfflineScene
 	}
 
 	[Fact]
+	public void TheShopsGoldVideoGivesFiveGold()
+	{
+		BuildScene();
+		Click("Canvas/Services/Shop");
+		AppodealAds.Unity.Api.Appodeal.SetLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO, true);
+		Click("Canvas/Shop/GoldVideo");
+		Play(0.5f);
+		Assert.Equal(5, Gold);
+	}
+
+	[Fact]
 	public void ContentDownloadedBeforePlayIsUsedInThatSession()
 	{
 		// stubs/Content served on a free port, its Tree changed to 250 HP; ContentManager asks for it from the first frame.
@@ -219,11 +230,11 @@ public class ServicesSceneTests : OfflineScene
 		});
 
 		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!GameScene.Play.gameObject.activeSelf && clock.ElapsedMilliseconds < 20000) { Engine.Step(Frame); Thread.Sleep(5); }
-		Assert.True(GameScene.Play.gameObject.activeSelf);
+		while (!GameScene.ContentPlay.gameObject.activeSelf && clock.ElapsedMilliseconds < 20000) { Engine.Step(Frame); Thread.Sleep(5); }
+		Assert.True(GameScene.ContentPlay.gameObject.activeSelf);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<PlayerSpawn>());
 
-		GameScene.Play.onClick.Invoke();
+		Tap("MenuCanvas", "Play"); // the content screen is gone once the content is up to date
 		Engine.Run(1f);
 		Assert.NotNull(PlayerStats.instance);
 		Assert.Equal(250, GameObject.Find("Tree").GetComponent<EnvironmentItemSource>().maxHealth);

@@ -2,6 +2,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+// The engine's PlayerPrefs folder is shared by the scene tests.
+[Collection("Engine")]
 public class WalletTests
 {
 	[Fact]
