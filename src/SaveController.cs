@@ -63,14 +63,16 @@ public class SaveController : MonoBehaviour
 	}
 
 	// A save once written is marked, so the menu's play continues it rather than beginning one.
+	const string SavedKey = "SAVED";
+
 	public static bool HasSave(int saveId)
 	{
-		return GetKey<int>("SAVED", saveId) == 1;
+		return GetKey<int>(SavedKey, saveId) == 1;
 	}
 
 	private void Save()
 	{
-		WriteKey("SAVED", 1, MySingleton.saveID);
+		WriteKey(SavedKey, 1, MySingleton.saveID);
 		if (onSaveID != null)
 			onSaveID(MySingleton.saveID);
 	}

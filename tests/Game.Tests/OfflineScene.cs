@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,6 +10,9 @@ using Xunit;
 public abstract class OfflineScene : IDisposable
 {
 	protected const float Frame = 1f / 30;
+
+	// A content server that can't be reached: the game plays offline.
+	protected const string Offline = "http://127.0.0.1:1/";
 
 	readonly string contentUrl = ContentManager.sourceURL;
 
@@ -58,6 +62,14 @@ public abstract class OfflineScene : IDisposable
 		button.GetComponent<Button>().onClick.Invoke();
 	}
 
+	// The craft panel: open the tab (it lists the recipes), tap the item's slot, tap craft.
+	protected static void Craft(int id)
+	{
+		Tap("TabButtons", "Craft");
+		GameObject.Find("Slots").GetComponentsInChildren<GameItems.CraftSlot>().Single(s => s.items[0].id == id).GetComponent<Button>().onClick.Invoke();
+		Tap("CraftTab", "CraftButton");
+	}
+
 	protected static void Aim(Vector3 target)
 	{
 		var camera = PlayerAttack.instance.cameraTransform;
@@ -67,7 +79,7 @@ public abstract class OfflineScene : IDisposable
 	// The game scene offline: the content screen's PlayOffline pressed at once, the game scene comes next frame.
 	protected static string BuildOffline(string persistentDataPath = null)
 	{
-		var data = Build("http://127.0.0.1:1/", persistentDataPath);
+		var data = Build(Offline, persistentDataPath);
 		Tap("Panel", "PlayOffline");
 		return data;
 	}

@@ -74,10 +74,7 @@ public class SceneJobTests : OfflineScene
 		inventory.AddItem((int)AllItems.Cane, 2, false);
 		inventory.AddItem((int)AllItems.Plant, 1, false);
 
-		// The craft panel: open the tab (it lists the recipes), tap the arrows' slot, tap craft.
-		Tap("TabButtons", "Craft");
-		GameObject.Find("Slots").GetComponentsInChildren<CraftSlot>().Single(s => s.items[0].id == 22).GetComponent<Button>().onClick.Invoke();
-		Tap("CraftTab", "CraftButton");
+		Craft(22);
 
 		Assert.Equal(0, Count((int)AllItems.Cane));
 		Assert.Equal(0, Count((int)AllItems.Plant));

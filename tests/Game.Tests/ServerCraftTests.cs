@@ -80,12 +80,13 @@ public class ServerCraftTests : OfflineScene, IDisposable
 		return persistentDataPath;
 	}
 
-	// The craft panel: open the tab (it lists the recipes), tap the item's slot, tap craft.
-	static void Craft(int id)
+	// Two canes and a plant crafted into arrows (4 s), played until the server has taken them and the craft runs.
+	static void CraftArrows()
 	{
-		Tap("TabButtons", "Craft");
-		GameObject.Find("Slots").GetComponentsInChildren<CraftSlot>().Single(s => s.items[0].id == id).GetComponent<Button>().onClick.Invoke();
-		Tap("CraftTab", "CraftButton");
+		InventoryDB.inventoryDB.AddItem(Cane, 2, false);
+		InventoryDB.inventoryDB.AddItem(Plant, 1, false);
+		Craft(Arrows);
+		Assert.True(Until(() => Count(Cane) == 0 && Crafting, 5), "no craft started");
 	}
 
 	static bool Crafting { get { return GameObject.Find("CraftIndicator") != null; } }
@@ -178,10 +179,7 @@ public class ServerCraftTests : OfflineScene, IDisposable
 	public void ACraftRunningAtQuitContinuesAtTheNextLogin()
 	{
 		string data = Login();
-		InventoryDB.inventoryDB.AddItem(Cane, 2, false);
-		InventoryDB.inventoryDB.AddItem(Plant, 1, false);
-		Craft(Arrows);
-		Assert.True(Until(() => Count(Cane) == 0 && Crafting, 5), "no craft started");
+		CraftArrows();
 		Play(1);
 
 		// Quit: the scene goes; the next start finds the same device's person and its craft.
@@ -198,11 +196,8 @@ public class ServerCraftTests : OfflineScene, IDisposable
 	public void ACraftEndingDuringARestartArrivesAfterTheLogin()
 	{
 		string data = Login();
-		InventoryDB.inventoryDB.AddItem(Cane, 2, false);
-		InventoryDB.inventoryDB.AddItem(Plant, 1, false);
-		Craft(Arrows);
 		var clock = Stopwatch.StartNew();
-		Assert.True(Until(() => Count(Cane) == 0 && Crafting, 5), "no craft started");
+		CraftArrows();
 
 		// The next start: the person is back (newPerson) before the arrows' 4 s end, and its data is asked for after.
 		DestroyAll();

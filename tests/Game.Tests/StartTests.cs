@@ -40,8 +40,6 @@ public class StartTests : OfflineScene
 		Assert.Contains(group.Ai.Select(ai => ai.transform.position).Zip(spawned), p => Vector3.Distance(p.First, p.Second) > 1f);
 	}
 
-	const string Offline = "http://127.0.0.1:1/";
-
 	// The menu, loaded by ContentManager on the first frame; its Play begins or continues the game.
 	static string PlayFromTheMenu(string persistentDataPath = null)
 	{
@@ -58,9 +56,7 @@ public class StartTests : OfflineScene
 		var data = PlayFromTheMenu();
 		InventoryDB.inventoryDB.AddItem((int)AllItems.Cane, 2, false);
 		InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 1, false);
-		Tap("TabButtons", "Craft");
-		GameObject.Find("Slots").GetComponentsInChildren<CraftSlot>().Single(s => s.items[0].id == (int)AllItems.MakeshiftWoodenArrows).GetComponent<Button>().onClick.Invoke();
-		Tap("CraftTab", "CraftButton");
+		Craft((int)AllItems.MakeshiftWoodenArrows);
 		Play(1f);
 		Quit();
 
