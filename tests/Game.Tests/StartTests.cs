@@ -54,6 +54,7 @@ public class StartTests : OfflineScene
 	public void TheMenusPlayContinuesTheSaveWrittenAtQuit()
 	{
 		var data = PlayFromTheMenu();
+		Assert.InRange(PlayerStats.instance.water_Level, PlayerStats.maxWater / 2 - 2, PlayerStats.maxWater / 2); // a new game's default stats
 		InventoryDB.inventoryDB.AddItem((int)AllItems.Cane, 2, false);
 		InventoryDB.inventoryDB.AddItem((int)AllItems.Plant, 1, false);
 		Craft((int)AllItems.MakeshiftWoodenArrows);
@@ -62,6 +63,7 @@ public class StartTests : OfflineScene
 
 		// The arrows' craft (4 s) goes on from where it was.
 		PlayFromTheMenu(data);
+		Assert.True(PlayerStats.instance.water_Level > PlayerStats.maxWater / 2);
 		Play(2.5f);
 		Assert.Equal(10, InventoryDB.inventoryDB.GetRecord((int)AllItems.MakeshiftWoodenArrows).count);
 		Assert.Empty(exceptions);
