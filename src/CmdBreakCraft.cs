@@ -8,7 +8,7 @@ using UnityEngine;
 public class BreakCraftView
 {
     public string cmd;
-    public ItemDataInfo[] data;
+    public ItemDataInfo[] data = new ItemDataInfo[0];
 }
 /// <summary>
 /// Класс, который отвечает за запрос и ответ на сервер
@@ -20,8 +20,8 @@ public class CmdBreakCraft : CommandProcessor
     public string personDeviceId;
 
     /// <summary>
-    /// JsonUtility leaves an array field missing from the JSON null, so AddRange then throws; this
-    /// method only returns false for a null view.
+    /// A reply without a data array keeps the view's empty one; this method only returns false for
+    /// a null view.
     /// </summary>
     public override bool ProcessCommand(string str)
     {

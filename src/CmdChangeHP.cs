@@ -7,7 +7,7 @@ using UnityEngine;
 public class ChangeHPView
 {
     public string cmd;
-    public ObjectInfo[] data;
+    public ObjectInfo[] data = new ObjectInfo[0];
 }
 
 /// <summary>

@@ -17,7 +17,7 @@ public class ChangeItemInfo
 public class ChangeItemInfoView
 {
     public string cmd;
-    public ChangeItemInfo[] data;
+    public ChangeItemInfo[] data = new ChangeItemInfo[0];
 }
 
 /// <summary>
@@ -96,7 +96,7 @@ public class ChangeItemsInfo
 public class ChangeItemsInfoView
 {
     public string cmd;
-    public ChangeItemsInfo[] data;
+    public ChangeItemsInfo[] data = new ChangeItemsInfo[0];
 }
 
 /// <summary>

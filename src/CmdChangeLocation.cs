@@ -7,7 +7,7 @@ using UnityEngine;
 public class ChangeLocationView
 {
     public string cmd;
-    public ObjectInfo[] data;
+    public ObjectInfo[] data = new ObjectInfo[0];
 }
 /// <summary>
 /// Класс, который отвечает за запрос и ответ на сервер об изменении локации

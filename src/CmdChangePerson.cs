@@ -7,7 +7,7 @@ using UnityEngine;
 public class ChangePersonView
 {
     public string cmd;
-    public PersonInfo[] data;
+    public PersonInfo[] data = new PersonInfo[0];
 }
 
 /// <summary>

@@ -16,7 +16,7 @@ public class ChangeStatsInfo
 public class ChangeStatsInfoView
 {
     public string cmd;
-    public ChangeStatsInfo[] data;
+    public ChangeStatsInfo[] data = new ChangeStatsInfo[0];
 }
 
 /// <summary>

@@ -7,7 +7,7 @@ using UnityEngine;
 public class CreateNewAccountInfoView
 {
     public string cmd;
-    public CreateNewAccountInfo[] data;
+    public CreateNewAccountInfo[] data = new CreateNewAccountInfo[0];
 }
 
 /// <summary>

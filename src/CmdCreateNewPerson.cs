@@ -7,7 +7,7 @@ using UnityEngine;
 public class CreateNewPersonInfoView
 {
     public string cmd;
-    public CreateNewPersonInfo[] data;
+    public CreateNewPersonInfo[] data = new CreateNewPersonInfo[0];
 }
 
 /// <summary>

@@ -7,7 +7,7 @@ using UnityEngine;
 public class DeleteAllInfoView
 {
     public string cmd;
-    public DeleteAllInfo[] data;
+    public DeleteAllInfo[] data = new DeleteAllInfo[0];
 }
 
 /// <summary>

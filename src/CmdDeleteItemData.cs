@@ -16,7 +16,7 @@ public class DeleteItemDataInfo
 public class DeleteItemDataInfoView
 {
     public string cmd;
-    public DeleteItemDataInfo[] data;
+    public DeleteItemDataInfo[] data = new DeleteItemDataInfo[0];
 }
 
 /// <summary>

@@ -16,7 +16,7 @@ public class DeleteLocationInfo
 public class DeleteLocationInfoView
 {
     public string cmd;
-    public DeleteLocationInfo[] data;
+    public DeleteLocationInfo[] data = new DeleteLocationInfo[0];
 }
 /// <summary>
 /// Класс, который отвечает за запрос и ответ на сервер об удалении локации

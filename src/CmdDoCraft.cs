@@ -20,7 +20,7 @@ public class DoCraftItem
 public class DoCraftItemView
 {
     public string cmd;
-    public DoCraftItem[] data;
+    public DoCraftItem[] data = new DoCraftItem[0];
 }
 
 /// <summary>

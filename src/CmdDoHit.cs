@@ -24,7 +24,7 @@ public class DoHitInfo
 public class DoHitInfoView
 {
     public string cmd;
-    public DoHitInfo[] data;
+    public DoHitInfo[] data = new DoHitInfo[0];
 }
 /// <summary>
 /// Класс, который отвечает за запрос и ответ на сервер при скрещивании объектом, который влияет на характеристики Игрока

@@ -7,7 +7,7 @@ using UnityEngine;
 public class DropAllAccountsInfoView
 {
     public string cmd;
-    public DropAllAccountsInfo[] data;
+    public DropAllAccountsInfo[] data = new DropAllAccountsInfo[0];
 }
 
 /// <summary>

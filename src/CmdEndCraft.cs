@@ -7,7 +7,7 @@ using UnityEngine;
 public class EndCraftView
 {
     public string cmd;
-    public ItemDataInfo[] data;
+    public ItemDataInfo[] data = new ItemDataInfo[0];
 }
 
 /// <summary>

@@ -10,7 +10,7 @@ public class FinishCraftInfo
 public class FinishCraftInfoView
 {
     public string cmd;
-    public FinishCraftInfo[] data;
+    public FinishCraftInfo[] data = new FinishCraftInfo[0];
 }
 
 /// <summary>

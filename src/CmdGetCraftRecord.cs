@@ -24,7 +24,7 @@ public class CraftItem
 public class CraftItemView
 {
     public string cmd;
-    public CraftItem[] data;
+    public CraftItem[] data = new CraftItem[0];
 }
 
 public class CmdGetCraftRecord : CommandProcessor

@@ -17,7 +17,7 @@ public class GetItemDataInfo
 public class GetItemDataInfoView
 {
     public string cmd;
-    public GetItemDataInfo[] data;
+    public GetItemDataInfo[] data = new GetItemDataInfo[0];
 }
 
 /// <summary>

@@ -20,7 +20,7 @@ public class ItemParamInfo
 public class ItemParamInfoView
 {
     public string cmd;
-    public ItemParamInfo[] data;
+    public ItemParamInfo[] data = new ItemParamInfo[0];
 }
 
 /// <summary>

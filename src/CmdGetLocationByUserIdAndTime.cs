@@ -7,7 +7,7 @@ using UnityEngine;
 public class LocationView
 {
     public string cmd;
-    public LocationObject[] data;
+    public LocationObject[] data = new LocationObject[0];
 }
 
 /// <summary>

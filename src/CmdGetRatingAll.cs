@@ -8,7 +8,7 @@ using UnityEngine;
 public class GetRatingAllView
 {
     public string cmd;
-    public GetRatingAllResults[] data;
+    public GetRatingAllResults[] data = new GetRatingAllResults[0];
 }
 
 [Serializable]

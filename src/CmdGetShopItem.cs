@@ -29,7 +29,7 @@ public class GetShopItemInfo
 public class GetShopItemInfoView
 {
     public string cmd;
-    public GetShopItemInfo[] data;
+    public GetShopItemInfo[] data = new GetShopItemInfo[0];
 }
 
 /// <summary>

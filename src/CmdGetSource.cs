@@ -31,7 +31,7 @@ public class SourceInfo
 public class SourceInfoView
 {
     public string cmd;
-    public SourceInfo[] data;
+    public SourceInfo[] data = new SourceInfo[0];
 }
 
 /// <summary>

@@ -20,7 +20,7 @@ public class GetStatsInfo
 public class GetStatsInfoView
 {
     public string cmd;
-    public GetStatsInfo[] data;
+    public GetStatsInfo[] data = new GetStatsInfo[0];
 }
 
 /// <summary>

@@ -16,7 +16,7 @@ public class LastCraftInfo
 public class LastCraftInfoView
 {
     public string cmd;
-    public LastCraftInfo[] data;
+    public LastCraftInfo[] data = new LastCraftInfo[0];
 }
 
 /// <summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 public class SaveRatingInfoView
 {
     public string cmd;
-    public SaveRatingInfo[] data;
+    public SaveRatingInfo[] data = new SaveRatingInfo[0];
 }
 
 [System.Serializable]

@@ -10,7 +10,7 @@ public class VerifyCraftIngridientsInfo
 public class VerifyCraftIngridientsInfoView
 {
     public string cmd;
-    public VerifyCraftIngridientsInfo[] data;
+    public VerifyCraftIngridientsInfo[] data = new VerifyCraftIngridientsInfo[0];
 }
 
 /// <summary>

@@ -10,7 +10,7 @@ public class VerifyWorkbenchesInfo
 public class VerifyWorkbenchesInfoView
 {
     public string cmd;
-    public VerifyWorkbenchesInfo[] data;
+    public VerifyWorkbenchesInfo[] data = new VerifyWorkbenchesInfo[0];
 }
 
 /// <summary>
