@@ -84,7 +84,7 @@ public class NetworkController : SingletonMonoBehaviour<NetworkController>
 		try
 		{
 			connection.Connect(ip, port);
-			return connection;
+			return connection.IsConnected ? connection : null;
 		}
 		catch (SocketException)
 		{

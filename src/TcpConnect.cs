@@ -37,6 +37,10 @@ public class TcpConnect
 
 	private bool _skipLine;
 
+	private string _partLine = string.Empty;
+
+	private byte[] _unsent;
+
 	public bool IsConnected => _clientSocket.Connected;
 
 	public TcpConnect(string cryptKey = "", string initVector = "")
@@ -73,6 +77,7 @@ public class TcpConnect
 		catch (SocketException ex)
 		{
 			Debug.Log("###### connect exeption : ip : " + ip + " port : " + port + " message : " + ex.Message);
+			return;
 		}
 		_clientSocket.SendTimeout = 1000;
 		_clientSocket.ReceiveTimeout = 1000;
@@ -133,9 +138,11 @@ public class TcpConnect
 		else
 		{
 			Buffer.BlockCopy(_recieveBuffer, 0, array, 0, num);
-			str = Encoding.ASCII.GetString(array);
-			// Replies that arrive together in one read are handled a line at a time.
-			foreach (string line in str.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+			str = _partLine + Encoding.ASCII.GetString(array);
+			// Replies are handled a line at a time; a line's start waits for its end in a later read.
+			int end = str.LastIndexOf('\n') + 1;
+			_partLine = str.Substring(end);
+			foreach (string line in str.Substring(0, end).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
 				ProcessCommands(line);
 		}
 		_clientSocket.BeginReceive(_recieveBuffer, 0, _recieveBuffer.Length, SocketFlags.None, ReceiveCallback, null);
@@ -156,6 +163,7 @@ public class TcpConnect
 			}
 			else
 			{
+				_unsent = array;
 				ReconnectSocket();
 			}
 		}
@@ -195,6 +203,9 @@ public class TcpConnect
 				_clientSocket.SendTimeout = 500;
 				_clientSocket.ReceiveTimeout = 500;
 				_clientSocket.BeginReceive(_recieveBuffer, 0, _recieveBuffer.Length, SocketFlags.None, ReceiveCallback, null);
+				if (_unsent != null)
+					_clientSocket.Send(_unsent);
+				_unsent = null;
 			}
 		}
 		catch (Exception ex)

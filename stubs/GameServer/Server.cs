@@ -5,9 +5,8 @@
 // A request is one line {"commandName":{fields}}; the reply is one line {"cmd":"commandName","data":[...]}.
 // TcpConnect matches a reply to the first pending command whose CommandName equals the text after the
 // first `"cmd":"`, so "cmd" comes first and the JSON is compact. With a key both sides send each line as
-// base64(AES-CBC-PKCS7(UTF-8 line + '\n', key = UTF-8 KEY, iv = UTF-8 IV)) + '\n'. Without one, TcpConnect
-// takes the lines of each socket read but not a line split over two reads, so plain replies on one connection are
-// sent at least --gap ms apart (30 by default). Lines of the server's own (endCraft, Game.End) go the same way.
+// base64(AES-CBC-PKCS7(UTF-8 line + '\n', key = UTF-8 KEY, iv = UTF-8 IV)) + '\n'. Without one, plain replies
+// on one connection are sent at least --gap ms apart (30 by default). Lines of the server's own (endCraft, Game.End) go the same way.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -236,8 +236,41 @@ public class TcpConnectTests
 		Assert.True(nc.CraftItemSkipped);
 		Assert.Equal(16, nc.CraftedItem.itemId);
 
+		// A line split over two reads, a reply without a data array: handled once its end arrives.
+		connection.RegisterCommand(new CmdBreakCraft().Data("", ""));
+		server.GetStream().Write(Encoding.ASCII.GetBytes("{\"cmd\":\"break"));
+		Thread.Sleep(200);
+		server.GetStream().Write(Encoding.ASCII.GetBytes("Craft\"}\n"));
+		Assert.True(SpinWait.SpinUntil(() => nc.ReadyToBreakCraft, 5000));
+		Assert.Empty(nc.BreakCraftItems);
+		Assert.True(new CmdChangeHP().ProcessCommand("{\"cmd\":\"changeHp\"}"));
+		Assert.True(new CmdChangeItemData().ProcessCommand("{\"cmd\":\"changeItemData\"}"));
+		Assert.True(new CmdChangeItemsData().ProcessCommand("{\"cmd\":\"changeItemsData\"}"));
+
 		server.Close();
 		listener.Stop();
 		UnityEngine.Object.DestroyImmediate(go);
+	}
+
+	[Fact]
+	public void AConnectionMadeWithoutItsServerSendsTheNextCommandOnceTheServerIsThere()
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		var connection = new TcpConnect();
+		connection.Connect("127.0.0.1", port);
+		Assert.False(connection.IsConnected);
+
+		listener = new TcpListener(IPAddress.Loopback, port);
+		listener.Start();
+		connection.SendCommand(new CmdBreakCraft().Data("t", "d"));
+		using var server = listener.AcceptTcpClient();
+		server.ReceiveTimeout = 5000;
+		Assert.StartsWith("{\"breakCraft\":", new StreamReader(server.GetStream()).ReadLine());
+
+		connection.CloseSocket();
+		listener.Stop();
 	}
 }
