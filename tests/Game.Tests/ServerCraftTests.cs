@@ -270,7 +270,7 @@ public class TcpConnectTests
 		server.ReceiveTimeout = 5000;
 		Assert.StartsWith("{\"breakCraft\":", new StreamReader(server.GetStream()).ReadLine());
 
-		connection.CloseSocket();
+		server.Close();
 		listener.Stop();
 	}
 }
