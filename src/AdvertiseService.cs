@@ -74,7 +74,10 @@ public class AdvertiseService : MonoBehaviour, IRewardedVideoAdListener
 	public static void ShowNonSkipableAds()
 	{
 		if (Appodeal.isLoaded(Appodeal.REWARDED_VIDEO))
+		{
+			rewartId = 0;
 			Appodeal.show(Appodeal.REWARDED_VIDEO);
+		}
 	}
 
 	/// <summary>

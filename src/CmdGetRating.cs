@@ -5,7 +5,7 @@ using UnityEngine;
 public class GetRatingInfoView 
 {
     public string cmd;
-    public GetRatingInfo[] data;
+    public GetRatingInfo[] data = new GetRatingInfo[0];
 }
 
 [Serializable]

@@ -309,7 +309,8 @@ public class ContentManager : MonoBehaviour
             Debug.LogError("LoadingBundle " + innerURL + " error" + download.error);
 
         }
-        Base.SaveFile(download.bytes, savePath + saveName, Base.SaveMode.Rewrite);
+        else
+            Base.SaveFile(download.bytes, savePath + saveName, Base.SaveMode.Rewrite);
       
         download.Dispose();
 

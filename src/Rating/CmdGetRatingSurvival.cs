@@ -21,8 +21,7 @@ namespace Rating
 
             if (_recieveCallback != null)
             {
-                // Gets view.data as parsed, which may be empty or missing if the reply lacked
-                // entries.
+                // Gets view.data as parsed, which is empty if the reply lacked entries.
                 _recieveCallback(view.data);
             }
         }

@@ -262,9 +262,8 @@ namespace Rating
 
         void OnResultSaveHandler(bool isSaved)
         {
-            // A finished save, whether or not it succeeded, drops the local totals on the next
-            // frame.
-            if (!_isRatingUpdated)
+            // A successful save drops the local totals on the next frame.
+            if (isSaved && !_isRatingUpdated)
             {
                 _isRatingUpdated = true;                
             }

@@ -201,6 +201,12 @@ public class ServicesSceneTests : OfflineScene
 		Click("Canvas/Shop/GoldVideo");
 		Play(0.5f);
 		Assert.Equal(5, Gold);
+
+		// A rewarded video shown with no reward chosen gives none, not the gold again.
+		AppodealAds.Unity.Api.Appodeal.SetLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO, true);
+		AdvertiseService.ShowNonSkipableAds();
+		Play(0.5f);
+		Assert.Equal(5, Gold);
 	}
 
 	[Fact]
@@ -209,8 +215,11 @@ public class ServicesSceneTests : OfflineScene
 		// stubs/Content served on a free port, its Tree changed to 250 HP; ContentManager asks for it from the first frame.
 		var port = FreePort();
 		ContentManager.conected = true; // a new session
-		Build("http://127.0.0.1:" + port + "/");
+		var data = Build("http://127.0.0.1:" + port + "/");
 		var content = Path.GetFullPath(Path.Combine(Application.streamingAssetsPath, "../../stubs/Content"));
+		// The animals file fails to download: the copy kept from an earlier session stays.
+		var animals = Path.Combine(data, ContentManager.animalsSaveName);
+		File.Copy(Path.Combine(content, "Properties/animals.xml"), animals);
 		using var listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
@@ -221,7 +230,7 @@ public class ServicesSceneTests : OfflineScene
 				HttpListenerContext context;
 				try { context = listener.GetContext(); } catch (Exception) { return; }
 				var path = Path.Combine(content, context.Request.Url.AbsolutePath.TrimStart('/'));
-				var bytes = File.Exists(path) ? File.ReadAllBytes(path) : null;
+				var bytes = File.Exists(path) && !path.EndsWith("animals.xml") ? File.ReadAllBytes(path) : null;
 				if (path.EndsWith("ItemSources")) bytes = System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(path).Replace("<HP>100</HP>", "<HP>250</HP>"));
 				context.Response.StatusCode = bytes == null ? 404 : 200;
 				if (bytes != null) context.Response.OutputStream.Write(bytes);
@@ -238,6 +247,7 @@ public class ServicesSceneTests : OfflineScene
 		Engine.Run(1f);
 		Assert.NotNull(PlayerStats.instance);
 		Assert.Equal(250, GameObject.Find("Tree").GetComponent<EnvironmentItemSource>().maxHealth);
+		Assert.Equal(File.ReadAllText(Path.Combine(content, "Properties/animals.xml")), File.ReadAllText(animals));
 		listener.Stop();
 	}
 
@@ -274,6 +284,13 @@ public class ServicesSceneTests : OfflineScene
 			string line;
 			while ((line = reader.ReadLine()) != null && !line.Contains("saveRating")) { }
 			Assert.Matches("\"scoreSurvival\":5[0-9]", line);
+
+			// A rating reply without entries reaches the rating's listeners as none.
+			GetRatingInfo[] loaded = null;
+			Rating.RatingController.Instance.OnRatingLoaded += info => loaded = info;
+			client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("{\"cmd\":\"getRating\"}\n"));
+			for (int i = 0; i < 100 && loaded == null; i++) { Engine.Step(Frame); Thread.Sleep(10); }
+			Assert.Empty(loaded);
 		}
 		finally
 		{
@@ -314,6 +331,11 @@ public class ServicesSceneTests : OfflineScene
 		Assert.InRange(device.Scheduled[1].Seconds, 36 * 3600, 60 * 3600);
 		push.CancelLocalPushes();
 		Assert.Empty(device.Scheduled);
+
+		// A push in a later night's quiet hours waits for their end.
+		DateTime late = DateTime.Today.AddDays(1).AddHours(23.5).ToUniversalTime();
+		GALMEZA.Services.Push.Behaviors.PushUtility.SetSilent(ref late);
+		Assert.Equal(DateTime.Today.AddDays(2).AddHours(10), late.ToLocalTime());
 	}
 
 	[Fact]
@@ -336,5 +358,15 @@ public class ServicesSceneTests : OfflineScene
 			Assert.All(exceptions, e => Assert.Equal("java.lang.Throwable", ((AndroidJavaObject)e.args[1]).className));
 		}
 		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
+	}
+
+	class PortableService : GALMEZA.Patterns.Portable<PortableService> { }
+
+	[Fact]
+	public void APortableServiceDestroyedInPlayIsMadeAgainWhenAskedFor()
+	{
+		UnityEngine.Object.DestroyImmediate(PortableService.Instance.gameObject);
+		Assert.NotNull(PortableService.Instance);
+		UnityEngine.Object.DestroyImmediate(PortableService.Instance.gameObject);
 	}
 }

@@ -32,8 +32,8 @@ namespace GALMEZA.Patterns
 		{
 			get
 			{
-				// After any instance is destroyed or the app quits, this returns null for good, so
-				// nothing is recreated during teardown.
+				// After the app quits, this returns null for good, so nothing is recreated during
+				// teardown.
 				if (applicationIsQuitting)
 					return null;
 
@@ -83,9 +83,6 @@ namespace GALMEZA.Patterns
 		protected virtual void OnDestroy()
 		{
 			_instance = null;
-			// Destroying any instance, even on a scene change, blocks Instance for the rest of the
-			// run.
-			applicationIsQuitting = true;
 		}
 
 		protected virtual void OnApplicationQuit()

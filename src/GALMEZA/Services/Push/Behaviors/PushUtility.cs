@@ -4,8 +4,8 @@ using UnityEngine;
 namespace GALMEZA.Services.Push.Behaviors {
   public static class PushUtility {
     /// <summary>
-    /// Moves a UTC time out of the local window after 23:00 and before 10:00. For example, 23:30
-    /// today becomes 10:00 tomorrow, and 08:00 today becomes 10:00 today.
+    /// Moves a UTC time out of the local window after 23:00 and before 10:00 of its day. For example,
+    /// 23:30 today becomes 10:00 tomorrow, and 08:00 today becomes 10:00 today.
     /// </summary>
     public static void SetSilent(ref DateTime fireTime) {
       DateTime sleepTimeEnd;
@@ -13,8 +13,8 @@ namespace GALMEZA.Services.Push.Behaviors {
       DateTime dataMsgSleepTimeEnd;
       DateTime dataMsgToSend;
 
-      sleepTimeBegin = DateTime.Today.AddHours(23);
-      sleepTimeEnd = DateTime.Today.AddHours(10);
+      sleepTimeBegin = fireTime.ToLocalTime().Date.AddHours(23);
+      sleepTimeEnd = fireTime.ToLocalTime().Date.AddHours(10);
       dataMsgSleepTimeEnd = sleepTimeEnd.AddDays(1);
       dataMsgToSend = fireTime.ToLocalTime();
 
