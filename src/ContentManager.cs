@@ -381,6 +381,7 @@ public class ContentManager : MonoBehaviour
         {
             SetError(readCache.error);
             UnityEngine.Debug.LogError(" InitializeManifest Error "+ readCache.error);
+            readCache.Dispose();
             yield break;
         }
 
@@ -389,6 +390,7 @@ public class ContentManager : MonoBehaviour
         {
             SetError(readCache.error);
             UnityEngine.Debug.LogWarning(" readCache.assetBundle == null ");
+            readCache.Dispose();
             yield break;
         }
 
