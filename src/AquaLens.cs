@@ -40,10 +40,13 @@ public class AquaLens : MonoBehaviour
     void OnDisable()
     {
         GameEvents.EventManager.Instance.dryLense -= StartDrying;
+        // Disabling stops the drying pass, so the next request starts a new one.
+        dryEnum = null;
     }
 
     /// <summary>
-    /// A running drying pass is not restarted; dryEnum is cleared only when Dry finishes.
+    /// A running drying pass is not restarted; dryEnum is cleared when Dry finishes or the lens is
+    /// disabled.
     /// </summary>
     void StartDrying()
     {

@@ -37,7 +37,8 @@ public class Effect2DMoveIcon : MonoBehaviour {
     /// Reuses an existing ButtonDynamic on go, or adds one; the flight always lasts 3 seconds.
     /// </summary>
     public void Init(GameObject go, Vector2 ViewportPosition, RectTransform destination, float scaleStart,float scaleFinish) {
-        ButtonDynamic bd = go.GetComponent<ButtonDynamic>() ?? go.AddComponent<ButtonDynamic>();
+        ButtonDynamic bd = go.GetComponent<ButtonDynamic>();
+        if (bd == null) bd = go.AddComponent<ButtonDynamic>();
         bd.Init(go, ViewportPosition, destination, speedButton, canvas, 3, scaleStart, scaleFinish);
     }
 }

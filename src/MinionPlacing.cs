@@ -12,7 +12,8 @@ public class MinionPlacing : Singleton<MinionPlacing>
     private  GameObject minion;
     public GameObject friendlyArrow;
     /// <summary>
-    /// Only one minion is ever being placed, so an earlier pending one goes back to the pool first.
+    /// Only one minion is ever being placed, so an earlier pending one goes back to the pool first;
+    /// a placed one is no longer held.
     /// </summary>
     public void TurnOn(GameObject prefab)
     {
@@ -20,6 +21,7 @@ public class MinionPlacing : Singleton<MinionPlacing>
             PlacingItemSystem.Instance.TurnOff(true);
 
         isPlacing = true;
+        StopAllCoroutines();
         if (minion)
             SmartPool.Instance.Despawn(minion);
 
@@ -78,6 +80,8 @@ public class MinionPlacing : Singleton<MinionPlacing>
                         fa.transform.position = tr.position;
                         Destroy(fa, 15);
                     }
+                minion = null;
+                isPlacing = false;
                 break;
             }
         }
@@ -85,8 +89,10 @@ public class MinionPlacing : Singleton<MinionPlacing>
 
     public void TurnOff()
     {
+        StopAllCoroutines();
         if (minion)
             SmartPool.Instance.Despawn(minion);
+        minion = null;
         isPlacing = false;
     }
 }

@@ -192,7 +192,7 @@ public class PlayerAttack : MonoBehaviour
         while (anim.GetFloat("AttackMarker") < 1)
         {
             yield return null;
-            weightIK = Mathf.Lerp(attackHelper.solver.rightHandEffector.positionWeight, 0, 5 * Time.deltaTime);
+            weightIK = Mathf.Lerp(attackHelper.solver.IKPositionWeight, 0, 5 * Time.deltaTime);
             attackHelper.solver.IKPositionWeight = weightIK;
         }
 
@@ -505,9 +505,9 @@ public class PlayerAttack : MonoBehaviour
         swipeValue += Math.Abs(CnInputManager.GetAxis(ThirdPersonUserControl.instance.verticalAxisCamera));
         blockedSwipe = swipeValue >  swipeEdge; 
 
-        // Only releasing the button resets the total, so a drag keeps attacks blocked until
+        // The total is reset whenever the button is up, so a drag keeps attacks blocked until
         // release.
-        if (CnInputManager.GetButtonUp(attackButtonName))
+        if (!CnInputManager.GetButton(attackButtonName))
         {
             swipeValue = 0;
         }

@@ -272,25 +272,24 @@ public class PlayerController : MonoBehaviour
             {
                 m_Extra_move = Vector3.forward * forwardSpeed + Vector3.up * _moveDir.y;
             }
-            // Gravity is added per frame without deltaTime, so the fall rate depends on frame
-            // rate.
-            _moveDir += Physics.gravity * _gravityMultiplier;
+            // No look input is read in the air, so the view does not keep turning.
+            horizontalRotation = 0;
+            _moveDir += Physics.gravity * _gravityMultiplier * Time.deltaTime;
         }
 
 
-
-        // Syncs the previous state before the landing test below, so that test can never be true
-        // and the landing sound never plays.
-        if (_previouslyGrounded != my_isGrounded)
-        {
-            _previouslyGrounded = my_isGrounded;
-
-        }
 
         if (!_previouslyGrounded && my_isGrounded)
         {
             PlayLandingSound();
             _moveDir.y = 0f;
+
+        }
+
+        // Syncs the previous state after the landing test above.
+        if (_previouslyGrounded != my_isGrounded)
+        {
+            _previouslyGrounded = my_isGrounded;
 
         }
 

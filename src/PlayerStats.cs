@@ -301,6 +301,7 @@ public class PlayerStats : EnvironmentObject
         // Fire adds 5 only while warmth is below 75% of maximum (1350 of 1800).
         if (_isFireNear && warm_Level < maxWarmLevel - (maxWarmLevel * 0.25f))
                 warm_Level += 5;
+        warm_Level = warm_Level > maxWarmLevel ? maxWarmLevel : warm_Level;
 
         if (eat_Level <= 0)
         {

@@ -43,7 +43,7 @@ public class SimpleFollow : MonoBehaviour
             instance = this;
 		if (startPosition == Vector3.zero)
 			startPosition = transform.position;
-		if (deltaPosition == Vector3.zero)
+		if (deltaPosition == Vector3.zero && m_transform)
 			deltaPosition = startPosition - m_transform.position;
 	}
 

@@ -186,10 +186,11 @@ namespace AI
             PatrolDistance = data.PatrolDistance;
             damageScores = data.DamageScore;
             attackDistance = data.AttackDistance;
+            stAttackDistance = attackDistance;
             attackDistanceBonus = data.AttackDistanceBonus;
             reactionDistance = data.ReactionDistance;
             // Zero in the data means keep the speed taken from the agent.
-            if (data.WalkSpeed != 0) walkSpeed  = data.WalkSpeed;
+            if (data.WalkSpeed != 0) walkSpeedStandard = walkSpeed  = data.WalkSpeed;
         }
 
         public override void Start()
@@ -207,8 +208,7 @@ namespace AI
 
             StartCoroutine(RandomizePoint(100f));
 			SetActiveCreep(true);
-            // Config runs after SetActiveCreep, so Grow there still works from the inspector
-            // attack distance, not the data value.
+            // Config runs after SetActiveCreep; it also sets the bases that Grow scales.
             SetAnimalConfig();
 		}
 		
@@ -861,7 +861,8 @@ namespace AI
             // Only solid colliders count, so sensing spheres of other creatures do not register as
             // enemies.
             if (_collider.isTrigger) return;
-            var env = _collider.GetComponent<EnvironmentObject>() ?? _collider.GetComponentInParent<EnvironmentObject>();
+            var env = _collider.GetComponent<EnvironmentObject>();
+            if (env == null) env = _collider.GetComponentInParent<EnvironmentObject>();
             if(env == null)
             {
                 return;
@@ -875,7 +876,8 @@ namespace AI
 		void OnTriggerExit(Collider _collider)
 		{
             if (_collider.isTrigger) return;
-            var env = _collider.GetComponent<EnvironmentObject>() ?? _collider.GetComponentInParent<EnvironmentObject>();
+            var env = _collider.GetComponent<EnvironmentObject>();
+            if (env == null) env = _collider.GetComponentInParent<EnvironmentObject>();
             if (env == null)
             {
                 return;

@@ -151,8 +151,8 @@ namespace Control
 		}
 
 		/// <summary>
-		/// Injects one frame of axis values; the next FixedUpdate skips input reading so these
-		/// values survive, then control returns.
+		/// Injects one frame of axis values; the next FixedUpdate moves by them instead of reading
+		/// input, then control returns.
 		/// </summary>
 		public void SetControll(float _moveV, float _moveH, float _camH, float _camV)
 		{
@@ -175,14 +175,10 @@ namespace Control
 		void FixedUpdate()
 		{
 
-			// Consumes the one-frame override set by SetControll and re-enables normal input for
-			// the following step.
-			if (!canControl)
+			// A step after SetControll moves by its values instead of reading input, and re-enables
+			// normal input for the following step.
+			if (canControl)
 			{
-				canControl = true;
-				return;
-			}
-			
 			// read inputs
 			if (!m_Jump)
 			{
@@ -197,6 +193,8 @@ namespace Control
 			// added to the current yaw.
 			_camV = _camV- CnInputManager.GetAxis(verticalAxisCamera) * Sensetivity * Time.deltaTime;
 			_camH = CnInputManager.GetAxis(horizontalAxisCamera) * Sensetivity * Time.deltaTime;
+			}
+			canControl = true;
 
             // With the default limits, pitch stays between -45 and 60 degrees.
             _camV = Mathf.Clamp(_camV, cameraMinMaxAngle.x, cameraMinMaxAngle.y);

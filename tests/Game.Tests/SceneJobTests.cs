@@ -20,6 +20,10 @@ public class SceneJobTests : OfflineScene
 		BuildScene();
 		EquipSystem.Instance.Equip((int)AllItems.Cane);
 		var tree = GameObject.Find("Tree").GetComponent<EnvironmentItemSource>();
+		// Looking around first, the attack button up, does not make the taps swipes.
+		CnInputManager.SetAxis("MouseTouchX", 1);
+		Play(1f);
+		CnInputManager.SetAxis("MouseTouchX", 0);
 		StandAndAim(tree.transform.position - Vector3.forward * 1.5f, tree.transform.position + Vector3.up * 1.6f);
 		Assert.Equal(WeaponType.Melee, PlayerAttack.instance.weaponType);
 
@@ -160,6 +164,8 @@ public class SceneJobTests : OfflineScene
 			Assert.InRange(Moved(1f), 1.5f, 2.5f);
 			ui.crouchToggle.isOn = true;
 			Assert.InRange(Moved(1f), 0.5f, 1.5f);
+			new GameObject().AddComponent<SimpleFollow>(); // a follower with no target yet
+			Assert.Empty(exceptions);
 			Assert.Equal(0.8f, Camera.main.transform.position.y - Player.position.y, 2);
 			CnInputManager.SetButton("Jump", true);
 			Play(0.3f);
@@ -216,6 +222,14 @@ public class SceneJobTests : OfflineScene
 		Assert.False(water.oxygenPanel.activeSelf);
 		Assert.True(lens.enabled);
 		Player.position = new Vector3(105, 10.5f, 0);
+		Play(3f);
+		Assert.False(lens.enabled);
+
+		// Turned off and on while drying, the lens dries at the next surfacing.
+		GameEvents.EventManager.Instance.DryLense();
+		lens.gameObject.SetActive(false);
+		lens.gameObject.SetActive(true);
+		GameEvents.EventManager.Instance.DryLense();
 		Play(3f);
 		Assert.False(lens.enabled);
 	}

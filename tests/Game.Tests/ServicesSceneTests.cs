@@ -116,6 +116,22 @@ public class ServicesSceneTests : OfflineScene
 		Engine.Run(3f);
 		Assert.Equal(AI.State.attack, wolf.creepState);
 		Assert.True(wild.health < wild.maxHealth);
+
+		// Summoned again, the first wolf stays; two summons at once place one; a summon turned off before it is
+		// placed stays unled in the pool.
+		var placing = MinionPlacing.Instance;
+		var prefab = Resources.Load<GameObject>("Prefabs/Wolf");
+		placing.TurnOn(prefab);
+		Engine.Run(0.5f);
+		Assert.True(wolf.gameObject.activeSelf);
+		placing.TurnOn(prefab);
+		placing.TurnOn(prefab);
+		Engine.Run(0.5f);
+		placing.TurnOn(prefab);
+		placing.TurnOff();
+		Engine.Run(0.5f);
+		Assert.Null(SmartPool.Instance.Spawn(prefab).GetComponent<AI.SmartAI>().leader);
+		Assert.Empty(exceptions);
 	}
 
 	[Fact]

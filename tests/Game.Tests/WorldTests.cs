@@ -148,5 +148,12 @@ public class WorldTests : IDisposable
 		Assert.InRange(control.transform.position.z, 4f, 6f);
 		Assert.True(animator.GetBool("OnGround"));
 		Assert.Equal(1f, animator.GetFloat("Forward"));
+
+		// Values put in for one step move the character in that step.
+		Engine.Run(1f);
+		float z = control.transform.position.z;
+		control.SetControll(1, 0, 0, 0);
+		Engine.Step(Time.fixedDeltaTime);
+		Assert.True(control.transform.position.z > z);
 	}
 }

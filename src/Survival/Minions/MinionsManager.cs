@@ -86,7 +86,7 @@ namespace Survival.Minions
 
         public void AddCreep(Creeps creep, bool state = true)
         {
-            bits[(int)creep] = true;
+            bits[(int)creep] = state;
 
             // Length/8+1 bytes always covers every bit; for example, 5 bits give 1 byte.
             byte[] myBytes = new byte[bits.Length / 8 + 1];
