@@ -222,9 +222,9 @@ public class EnvironmentItemSource : EnvironmentObject {
             case DamageType.Tree:
                 if (GetHpPersents() <= 0) {
                     // Swaps in a pooled falling copy tilted 5 degrees, found by matching this
-                    // object's name.
+                    // object's source name.
                     GameObject newTree = SmartPool.Instance.Spawn(
-                        TreeManager.Instance.trees.FirstOrDefault(tree => tree.name == gameObject.name),
+                        TreeManager.Instance.trees.FirstOrDefault(tree => tree.name == SourceName),
                         transform.position,
                         transform.rotation * Quaternion.Euler(5, 0, 0)
                         );
@@ -262,7 +262,8 @@ public class EnvironmentItemSource : EnvironmentObject {
         get {
             if (_core != null)
                 return _core;
-            _core = this.GetComponent<DB_Core>() ?? this.gameObject.AddComponent<DB_Core>();
+            _core = this.GetComponent<DB_Core>();
+            if (_core == null) _core = this.gameObject.AddComponent<DB_Core>();
             _core.items = Drops.getItems(GetItemRes(this.SourceName).files.ToArray());
             return _core;
         }

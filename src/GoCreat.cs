@@ -3,6 +3,7 @@ using UnityEngine;
 public class GoCreat : MonoBehaviour
 {
 
+    [SerializeField]
     bool creat;
     void Update()
     {

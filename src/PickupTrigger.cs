@@ -119,7 +119,8 @@ public class PickupTrigger : MonoBehaviour
 
 	private void OnTriggerEnter(Collider _collider)
 	{
-		InteractableBase[] array = _collider.GetComponents<InteractableBase>() ?? _collider.GetComponentsInParent<InteractableBase>();
+		InteractableBase[] array = _collider.GetComponents<InteractableBase>();
+		if (array.Length == 0) array = _collider.GetComponentsInParent<InteractableBase>();
 		if (array == null)
 		{
 			return;

@@ -10,15 +10,14 @@ using UnityEngine;
 static class SaveLoadMatrix
 {
     /// <summary>
-    /// The file lives under a fixed relative path, so it resolves against the process working
-    /// directory, which is the project folder when run in the editor.
+    /// The file lives in the streaming assets folder, Assets/StreamingAssets in the editor.
     /// </summary>
     static readonly string filename = "matrix.xml";
     static string fullPath
     {
         get
         {
-            return "Assets/StreamingAssets/" + filename;
+            return Application.streamingAssetsPath + "/" + filename;
         }
     }
 

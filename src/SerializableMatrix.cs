@@ -19,7 +19,7 @@ using UnityEngine;
         // The id is taken from the first item's first entry, so that item must have at least one
         // entry.
         itemID = firstItem.items[0].id;
-        matrixID = firstItem.matrixId;
+        matrixID = matrixId;
         rotation = firstItem.transform.rotation;
         PlaceItemsMatrix = Matrix.ToVector3(placeItemsMatrix);
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -25,7 +26,7 @@ public class TreesToTerrain : MonoBehaviour
 			setParent = false;
 			foreach (var innerParent in transform)
 			{
-				foreach (var child in ((Transform)innerParent))
+				foreach (var child in ((Transform)innerParent).Cast<Transform>().ToArray())
 				{
 					// Casts down from 100 units above each grandchild so terrain below is hit even
 					// when the tree is sunk into it.

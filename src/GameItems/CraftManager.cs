@@ -125,11 +125,11 @@ namespace GameItems
 
 		public void AddWorkBench(Workbench wb, byte level)
 		{
-			// Zero is read as not loaded yet, so the saved mask is fetched before the new bit is
-			// added. Without this, the new bit would overwrite the saved benches.
-			if (enabledWorkbenches == 0)	
+			// Zero or the default mask (None only) is read as not loaded yet, so the saved mask is ORed
+			// in before the new bit is added. Without this, the new bit would overwrite the saved benches.
+			if (enabledWorkbenches <= 1)	
 			{
-				enabledWorkbenches = SaveController.GetKey<int>(workbanckKey, MySingleton.saveID);
+				enabledWorkbenches |= SaveController.GetKey<int>(workbanckKey, MySingleton.saveID);
 				Debug.Log(string.Format("Got Workbanches " + enabledWorkbenches));
 			}
 			// Each Workbench value maps to one bit, 2^n. Example: a value of 3 sets bit 8. The
@@ -365,8 +365,8 @@ namespace GameItems
 		{
 			foreach (var craftRecord in craftTable.Where(x => x.item_id == lastSlotID))
 			{
-				// Tops each ingredient up to the count one craft needs. A stock that is already
-				// larger gives a negative amount.
+				// Tops each ingredient up to the count one craft needs; a larger stock is kept.
+				if (craftRecord.res_count > InventoryDB.inventoryDB.GetRecord(craftRecord.res_id).count)
 				InventoryDB.inventoryDB.AddItem(craftRecord.res_id, craftRecord.res_count - InventoryDB.inventoryDB.GetRecord(craftRecord.res_id).count, true);
 			}
 			SetInfo(lastSlotID);

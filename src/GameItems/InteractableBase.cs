@@ -12,10 +12,9 @@ namespace GameItems
         /// </summary>
         public virtual bool canInteract { get { return false; } }
         /// <summary>
-        /// The base keeps no icon, so SpawnIcon does nothing for subclasses that don't override
-        /// icon.
+        /// The spawned icon of a subclass that gives a path.
         /// </summary>
-        public virtual GameObject icon { get { return null; } set { } }
+        public virtual GameObject icon { get; set; }
         public virtual string path { get { return null; } }
         /// <summary>
         /// for now used to return the picking time for items

@@ -100,6 +100,7 @@ namespace GameItems
                     itemType = (int)t,
                     damageType = (int)damageType,
                     attackType = (int)attackType,
+                    attackRange = attackRange,
                     eatScores = eatScores,
                     healthScores = healthScores,
                     damageScores = damageScores,
@@ -117,6 +118,7 @@ namespace GameItems
                     hand = (int)hand,
                     damageType = (int)damageType,
                     attackType = (int)attackType,
+                    attackRange = attackRange,
                     eatScores = eatScores,
                     healthScores = healthScores,
                     damageScores = damageScores,
@@ -140,6 +142,7 @@ namespace GameItems
         public int itemType { get; set; }
         public int damageType { get; set; }
         public int attackType { get; set; }
+        public float attackRange { get; set; }
         public int eatScores { get; set; }
         public int healthScores { get; set; }
         public int damageScores { get; set; }
@@ -165,6 +168,7 @@ namespace GameItems
                 itemType = DBS.Select(use=> (ItemTypes)use.itemType).ToArray(),
                 damageType = (DamageType)damageType,
                 attackType = (WeaponType)attackType,
+                attackRange = attackRange,
                 eatScores = eatScores,
                 healthScores = healthScores,
                 damageScores = damageScores,

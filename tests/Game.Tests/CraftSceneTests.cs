@@ -75,6 +75,17 @@ public class CraftSceneTests : OfflineScene
 		Play(0.5f);
 		Assert.True(DialogShown);
 		Assert.Equal(3, Count(AllItems.Cane));
+
+		// Topped up for a rewarded video, arrows get the plant they lack and keep the canes over two.
+		Tap("Box", "Cancel");
+		Give(AllItems.Cane, 5);
+		TapSlot("Slots", AllItems.MakeshiftWoodenArrows);
+		Tap("CraftTab", "CraftButton");
+		Appodeal.SetLoaded(Appodeal.REWARDED_VIDEO, true);
+		Tap("Box", "Accept");
+		Play(0.5f);
+		Assert.Equal(8, Count(AllItems.Cane));
+		Assert.Equal(1, Count(AllItems.Plant));
 	}
 
 	[Fact]

@@ -114,6 +114,8 @@ public class InventoryTests : System.IDisposable
 		var hook = DataService.GetItemData(AllItems.FishingHook);
 		Assert.Equal(new[] { (ItemTypes)2, (ItemTypes)3 }, hook.itemType);
 		Assert.Equal(4f, DataService.GetItemData(Arrows).craftTime);
+		var bow = new ItemData { id = 9, itemType = new[] { (ItemTypes)2 }, attackRange = 20 };
+		Assert.Equal(20f, bow.ToDB()[0].ToData(bow.ToDB()).attackRange);
 	}
 
 	[Fact]

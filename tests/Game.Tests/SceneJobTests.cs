@@ -48,6 +48,7 @@ public class SceneJobTests : OfflineScene
 		UnityEngine.Object.FindObjectOfType<SmartAIGroup>().Ai[0].transform.position = tree.transform.position + new Vector3(4, 0.5f, 0);
 		StandAndAim(tree.transform.position - Vector3.forward * 1.5f, tree.transform.position + Vector3.up * 1.6f);
 		tree.health = 6; // the last hit
+		tree.name = "Tree (1)"; // a numbered copy in the scene
 		PlayerAttack.OnClick(Vector3.zero);
 		Play(1f);
 		Assert.False(tree);
@@ -68,7 +69,14 @@ public class SceneJobTests : OfflineScene
 		Assert.Equal(PlayerStats.maxHealth, PlayerStats.instance.health_Level);
 		Assert.Null(GameObject.Find("Use"));
 		Assert.Empty(exceptions);
+
+		// An interactable that gives only its icon's path keeps the icon it spawns.
+		var plain = new GameObject().AddComponent<PathOnly>();
+		plain.SpawnIcon();
+		Assert.Same(plain.transform, plain.icon.transform.parent);
 	}
+
+	class PathOnly : InteractableBase { public override string path { get { return IconPath.PickUpIcon.ToString(); } } }
 
 	[Fact]
 	public void CraftingArrowsTakesTheIngredientsAndGivesTenAfterTheCraftTime()

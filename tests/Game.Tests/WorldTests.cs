@@ -71,6 +71,10 @@ public class WorldTests : IDisposable
 		craft.AddWorkBench((Workbench)0, 1);
 		Assert.Equal(3, SaveController.GetKey<int>(CraftManager.workbanckKey, 2));
 		Assert.Equal(1, SaveController.GetKey<int>(CraftManager.workbanckKey, 3));
+		// A new session starts from the default mask and keeps the saved benches when one is added.
+		craft.enabledWorkbenches = 1;
+		craft.AddWorkBench((Workbench)0, 1);
+		Assert.Equal(3, SaveController.GetKey<int>(CraftManager.workbanckKey, 2));
 
 		// Pausing the app writes the save: CraftManager stores "no craft running" under save 2 only.
 		Assert.Null(SaveController.GetKey<string>("CACHED_CRAFT_DATA", 2));
