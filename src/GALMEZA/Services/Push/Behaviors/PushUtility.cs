@@ -13,10 +13,10 @@ namespace GALMEZA.Services.Push.Behaviors {
       DateTime dataMsgSleepTimeEnd;
       DateTime dataMsgToSend;
 
-      sleepTimeBegin = fireTime.ToLocalTime().Date.AddHours(23);
-      sleepTimeEnd = fireTime.ToLocalTime().Date.AddHours(10);
-      dataMsgSleepTimeEnd = sleepTimeEnd.AddDays(1);
       dataMsgToSend = fireTime.ToLocalTime();
+      sleepTimeBegin = dataMsgToSend.Date.AddHours(23);
+      sleepTimeEnd = dataMsgToSend.Date.AddHours(10);
+      dataMsgSleepTimeEnd = sleepTimeEnd.AddDays(1);
 
       if (dataMsgToSend.CompareTo(sleepTimeBegin) > 0 && dataMsgToSend.CompareTo(dataMsgSleepTimeEnd) < 0) {
         dataMsgToSend = dataMsgSleepTimeEnd;
