@@ -1,12 +1,12 @@
 // Stand-in of the game's TCP server and rating server: listeners on 127.0.0.1 and the line framing of src/TcpConnect.cs.
 //
-// Usage: GameServer PORT... [--key KEY --iv IV] [--data FILE] [--craft-time SECONDS] [--gap MS]
+// Usage: GameServer PORT... [--key KEY --iv IV] [--data FILE] [--craft-time SECONDS]
 // One listener per port (0 picks a free port), all served alike from one in-memory state (Game.cs).
 // A request is one line {"commandName":{fields}}; the reply is one line {"cmd":"commandName","data":[...]}.
 // TcpConnect matches a reply to the first pending command whose CommandName equals the text after the
 // first `"cmd":"`, so "cmd" comes first and the JSON is compact. With a key both sides send each line as
-// base64(AES-CBC-PKCS7(UTF-8 line + '\n', key = UTF-8 KEY, iv = UTF-8 IV)) + '\n'. Without one, plain replies
-// on one connection are sent at least --gap ms apart (30 by default). Lines of the server's own (endCraft, Game.End) go the same way.
+// base64(AES-CBC-PKCS7(UTF-8 line + '\n', key = UTF-8 KEY, iv = UTF-8 IV)) + '\n'. Lines of the server's own
+// (endCraft, Game.End) go the same way.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +20,6 @@ using System.Threading.Tasks;
 static class Server
 {
 	static byte[] key, iv;
-	static int gap = 30;
 
 	static int Main(string[] args)
 	{
@@ -33,12 +32,11 @@ static class Server
 				case "--iv": iv = Encoding.UTF8.GetBytes(args[++i]); break;
 				case "--data": data = args[++i]; break;
 				case "--craft-time": Game.DefaultCraftTime = int.Parse(args[++i]); break;
-				case "--gap": gap = int.Parse(args[++i]); break;
 				default: ports.Add(int.Parse(args[i])); break;
 			}
 		if (ports.Count == 0 || (key == null) != (iv == null) || key?.Length == 0 || (key != null && (iv.Length != 16 || key.Length is not (16 or 24 or 32))))
 		{
-			Console.Error.WriteLine("usage: GameServer PORT... [--key KEY(16/24/32 bytes) --iv IV(16 bytes)] [--data FILE] [--craft-time SECONDS] [--gap MS]");
+			Console.Error.WriteLine("usage: GameServer PORT... [--key KEY(16/24/32 bytes) --iv IV(16 bytes)] [--data FILE] [--craft-time SECONDS]");
 			return 2;
 		}
 		Game.Load(data);
@@ -71,7 +69,6 @@ static class Server
 		using Aes aes = key == null ? null : Aes.Create();
 		if (aes != null)
 			aes.Key = key;
-		DateTime lastSend = DateTime.MinValue;
 		SemaphoreSlim writing = new SemaphoreSlim(1);
 		NetworkStream stream = client.GetStream();
 		async Task Write(string line)
@@ -79,14 +76,7 @@ static class Server
 			byte[] outBytes = aes == null
 				? Encoding.UTF8.GetBytes(line + "\n")
 				: Encoding.UTF8.GetBytes(Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(line + "\n"), iv)) + "\n");
-			if (aes == null)
-			{
-				TimeSpan wait = lastSend.AddMilliseconds(gap) - DateTime.UtcNow;
-				if (wait > TimeSpan.Zero)
-					await Task.Delay(wait);
-			}
 			await stream.WriteAsync(outBytes);
-			lastSend = DateTime.UtcNow;
 		}
 		conn.Send = async line =>
 		{
