@@ -17,9 +17,9 @@ public class TcpConnect
 
 	private List<CommandProcessor> _commands = new List<CommandProcessor>();
 
-	private byte[] _recieveBuffer = new byte[40960];
+	private byte[] _recieveBuffer = new byte[BUFFER_SIZE];
 
-	private byte[] _concatBuffer = new byte[40960];
+	private byte[] _concatBuffer = new byte[BUFFER_SIZE];
 
 	private byte[] _cryptKey;
 
@@ -87,49 +87,48 @@ public class TcpConnect
 
 	private void ReceiveCallback(IAsyncResult iar)
 	{
-		int num = _clientSocket.EndReceive(iar);
-		if (num <= 0)
+		int received = _clientSocket.EndReceive(iar);
+		if (received <= 0)
 		{
 			return;
 		}
 		int offset = 0;
-		if (_cryptKey.Length > 0 && (_skipLine || _startPos + num > _concatBuffer.Length))
+		if (_cryptKey.Length > 0 && (_skipLine || _startPos + received > _concatBuffer.Length))
 		{
 			_startPos = 0;
-			int lineEnd = Array.IndexOf(_recieveBuffer, (byte)10, 0, num);
+			int lineEnd = Array.IndexOf(_recieveBuffer, (byte)'\n', 0, received);
 			_skipLine = lineEnd < 0;
 			if (!_skipLine)
 			{
 				offset = lineEnd + 1;
-				num -= offset;
+				received -= offset;
 			}
-			if (_skipLine || num == 0)
+			if (_skipLine || received == 0)
 			{
 				_clientSocket.BeginReceive(_recieveBuffer, 0, _recieveBuffer.Length, SocketFlags.None, ReceiveCallback, null);
 				return;
 			}
 		}
-		byte[] array = new byte[_startPos + num];
-		string str = string.Empty;
+		byte[] data = new byte[_startPos + received];
+		string message = string.Empty;
 		if (_cryptKey.Length > 0)
 		{
-			Buffer.BlockCopy(_recieveBuffer, offset, _concatBuffer, _startPos, num);
-			_startPos += num;
-			byte b = _concatBuffer[_startPos - 1];
-			if (b == 10)
+			Buffer.BlockCopy(_recieveBuffer, offset, _concatBuffer, _startPos, received);
+			_startPos += received;
+			if (_concatBuffer[_startPos - 1] == '\n')
 			{
-				Buffer.BlockCopy(_concatBuffer, 0, array, 0, _startPos);
-				int num2 = 0;
-				for (int i = 0; i < array.Length; i++)
+				Buffer.BlockCopy(_concatBuffer, 0, data, 0, _startPos);
+				int lineStart = 0;
+				for (int i = 0; i < data.Length; i++)
 				{
-					if (array[i] == 10)
+					if (data[i] == '\n')
 					{
-						int num3 = i - num2;
-						byte[] array2 = new byte[num3];
-						Buffer.BlockCopy(array, num2, array2, 0, num3);
-						str = DecryptCommand(array2);
-						ProcessCommands(str);
-						num2 = i + 1;
+						int lineLength = i - lineStart;
+						byte[] line = new byte[lineLength];
+						Buffer.BlockCopy(data, lineStart, line, 0, lineLength);
+						message = DecryptCommand(line);
+						ProcessCommands(message);
+						lineStart = i + 1;
 					}
 				}
 				_startPos = 0;
@@ -137,12 +136,12 @@ public class TcpConnect
 		}
 		else
 		{
-			Buffer.BlockCopy(_recieveBuffer, 0, array, 0, num);
-			str = _partLine + Encoding.ASCII.GetString(array);
+			Buffer.BlockCopy(_recieveBuffer, 0, data, 0, received);
+			message = _partLine + Encoding.ASCII.GetString(data);
 			// Replies are handled a line at a time; a line's start waits for its end in a later read.
-			int end = str.LastIndexOf('\n') + 1;
-			_partLine = str.Substring(end);
-			foreach (string line in str.Substring(0, end).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+			int end = message.LastIndexOf('\n') + 1;
+			_partLine = message.Substring(end);
+			foreach (string line in message.Substring(0, end).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
 				ProcessCommands(line);
 		}
 		_clientSocket.BeginReceive(_recieveBuffer, 0, _recieveBuffer.Length, SocketFlags.None, ReceiveCallback, null);
@@ -153,17 +152,17 @@ public class TcpConnect
 		if (!_socketLocked)
 		{
 			_commands.Add(command);
-			string command2 = command.CreateCommand(command);
-			byte[] array = (_cryptKey.Length <= 0) ? Encoding.ASCII.GetBytes(command2) : EncryptCommand(command2);
+			string json = command.CreateCommand(command);
+			byte[] bytes = (_cryptKey.Length <= 0) ? Encoding.ASCII.GetBytes(json) : EncryptCommand(json);
 			SocketAsyncEventArgs socketAsyncEventArgs = new SocketAsyncEventArgs();
 			if (_clientSocket.Connected)
 			{
-				socketAsyncEventArgs.SetBuffer(array, 0, array.Length);
+				socketAsyncEventArgs.SetBuffer(bytes, 0, bytes.Length);
 				_clientSocket.SendAsync(socketAsyncEventArgs);
 			}
 			else
 			{
-				_unsent = array;
+				_unsent = bytes;
 				ReconnectSocket();
 			}
 		}
@@ -194,9 +193,9 @@ public class TcpConnect
 	{
 		try
 		{
-			if (ar.AsyncState is Socket)
+			if (ar.AsyncState is Socket socket)
 			{
-				((Socket)ar.AsyncState).EndConnect(ar);
+				socket.EndConnect(ar);
 			}
 			if (_clientSocket.Connected)
 			{
@@ -218,7 +217,7 @@ public class TcpConnect
 	private void ProcessCommands(string strMessage)
 	{
 		string commandName = GetCommandName(strMessage);
-		CommandProcessor commandProcessor = _commands.FirstOrDefault((CommandProcessor item) => item.CommandName == commandName);
+		CommandProcessor commandProcessor = _commands.FirstOrDefault(item => item.CommandName == commandName);
 		if (commandProcessor != null)
 		{
 			commandProcessor.ProcessCommand(strMessage);
@@ -228,27 +227,25 @@ public class TcpConnect
 
 	private string GetCommandName(string jsonMessage)
 	{
-		string text = string.Empty;
-		int num = jsonMessage.IndexOf("cmd", StringComparison.Ordinal) + 6;
-		for (int i = num; i < jsonMessage.Length; i++)
+		string name = string.Empty;
+		int start = jsonMessage.IndexOf("cmd", StringComparison.Ordinal) + 6;
+		for (int i = start; i < jsonMessage.Length; i++)
 		{
 			if (jsonMessage[i] == '"')
 			{
 				break;
 			}
-			text += jsonMessage[i];
+			name += jsonMessage[i];
 		}
-		return text;
+		return name;
 	}
 
 	private byte[] ValidatedEncryptCommand(string jsonCommand)
 	{
-		ICryptoTransform cryptoTransform = _aes.CreateEncryptor();
+		ICryptoTransform encryptor = _aes.CreateEncryptor();
 		byte[] bytes = Encoding.UTF8.GetBytes(jsonCommand);
-		byte[] inArray = cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length);
-		string text = Convert.ToBase64String(inArray);
-		text += '\n';
-		return Encoding.UTF8.GetBytes(text);
+		byte[] encrypted = encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
+		return Encoding.UTF8.GetBytes(Convert.ToBase64String(encrypted) + '\n');
 	}
 
 	private byte[] EncryptCommand(string jsonCommand)
@@ -263,12 +260,10 @@ public class TcpConnect
 
 	private string ValidatedDecryptCommand(byte[] encryptedBytes)
 	{
-		string s = Encoding.UTF8.GetString(encryptedBytes);
-		byte[] inputBuffer = Convert.FromBase64String(s);
-		ICryptoTransform cryptoTransform = _aes.CreateDecryptor();
-		byte[] bytes = cryptoTransform.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length);
-		string @string = Encoding.UTF8.GetString(bytes);
-		return @string;
+		byte[] encrypted = Convert.FromBase64String(Encoding.UTF8.GetString(encryptedBytes));
+		ICryptoTransform decryptor = _aes.CreateDecryptor();
+		byte[] bytes = decryptor.TransformFinalBlock(encrypted, 0, encrypted.Length);
+		return Encoding.UTF8.GetString(bytes);
 	}
 
 	private string DecryptCommand(byte[] encryptedBytes)
