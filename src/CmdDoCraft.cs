@@ -63,7 +63,7 @@ public class CmdDoCraft : CommandProcessor
                 {
                     // Only id and stackCount come from the server; all other values are fixed
                     // placeholders.
-                    ItemData Item = new ItemData
+                    ItemData item = new ItemData
                     {
                         id = ditem.itemId,
                         _typeItem = AllItems.Plant,
@@ -78,7 +78,7 @@ public class CmdDoCraft : CommandProcessor
                         stackCount = ditem.count
                     };
 
-                    list.Add(Item);
+                    list.Add(item);
 
                 }
 

@@ -46,12 +46,12 @@ public class CmdGetCraftRecord : CommandProcessor
         CraftItemView view = JsonUtility.FromJson<CraftItemView>(str);
 		if (view != null)
 		{
-            List<GameItems.CraftRecord> tempCraftRecords = new List<GameItems.CraftRecord>();
+            List<GameItems.CraftRecord> craftRecords = new List<GameItems.CraftRecord>();
             foreach (CraftItem item in view.data)
             {
                 // item_group and group_level are cast to byte and keep only the low 8 bits, so 300
                 // becomes 44. The server values must stay within 0..255.
-                GameItems.CraftRecord tempCraftRecord1 = new GameItems.CraftRecord {
+                GameItems.CraftRecord craftRecord = new GameItems.CraftRecord {
                     item_id = item.item_id,
                     res_id = item.res_id,
                     res_count = item.res_count,
@@ -60,14 +60,14 @@ public class CmdGetCraftRecord : CommandProcessor
                     group_level = (byte)item.group_level
                 };
 
-                tempCraftRecords.Add(tempCraftRecord1);
+                craftRecords.Add(craftRecord);
                 
                 
             }
             // This empties the old list object before the field is replaced. Any other holder of
             // that list sees it empty.
             nc.CraftRecords.Clear();
-            nc.CraftRecords = tempCraftRecords;
+            nc.CraftRecords = craftRecords;
             // Set last, after CraftRecords holds the new list, so a reader polling the flag gets
             // complete data.
             nc.CraftRecordReady = true;

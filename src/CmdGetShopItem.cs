@@ -51,44 +51,44 @@ public class CmdGetShopItem : CommandProcessor
         GetShopItemInfoView view = JsonUtility.FromJson<GetShopItemInfoView>(str);
 		if (view != null)
 		{
-            List<BalanceManager.Resource> shopItemsList1 = new List<BalanceManager.Resource>();
+            List<BalanceManager.Resource> shopItems = new List<BalanceManager.Resource>();
             
             foreach (GetShopItemInfo item in view.data)
             {
 
-                List<BalanceManager.Drops> drops1 = new List<BalanceManager.Drops>();
+                List<BalanceManager.Drops> drops = new List<BalanceManager.Drops>();
 
                 // Assumes every item has a shopDrop array. Each drop keeps its name and percent.
                 foreach (DropInfo drop in item.shopDrop)
                 {
 
                     // Cnt truncates toward zero, so 2.7 becomes 2.
-                    BalanceManager.Drops shopItemDropTemp1 = new BalanceManager.Drops {
+                    BalanceManager.Drops shopItemDrop = new BalanceManager.Drops {
                         Item = drop.itemName,
                         Cnt = (int)drop.itemCnt,
                         Percent = drop.itemPercent
                     };
-                    drops1.Add(shopItemDropTemp1);
+                    drops.Add(shopItemDrop);
                 }
 
                 // The price is stored in HP and truncated, so 9.99 becomes 9. DropPeriod and
                 // DropsPerObj are zero for shop goods.
-                BalanceManager.Resource shopItemTemp1 = new BalanceManager.Resource {
+                BalanceManager.Resource shopItem = new BalanceManager.Resource {
                     Id = item.shopItemId,
                     Name = item.shopItemName,
                     Type = item.shopItemType,
                     HP = (int)item.shopItemPrice,
                     DropPeriod = 0,
                     DropsPerObj = 0,
-                    files = drops1
+                    files = drops
 
                 };
-                shopItemsList1.Add(shopItemTemp1);
+                shopItems.Add(shopItem);
             }
             
             // The list is fully built before it is assigned, and the ready flag follows, so
             // pollers never see a partial list.
-            nc.ShopList = shopItemsList1;
+            nc.ShopList = shopItems;
             nc.ShopListReady = true;
 			return true;
 		}

@@ -54,41 +54,41 @@ public class CmdGetSource : CommandProcessor
         SourceInfoView view = JsonUtility.FromJson<SourceInfoView>(str);
 		if (view != null)
 		{
-            List<BalanceManager.Resource> sourceList1 = new List<BalanceManager.Resource>();
+            List<BalanceManager.Resource> sources = new List<BalanceManager.Resource>();
             
             foreach (SourceInfo item in view.data)
             {
 
-                List<BalanceManager.Drops> drops1 = new List<BalanceManager.Drops>();
+                List<BalanceManager.Drops> drops = new List<BalanceManager.Drops>();
 
                 // Assumes each source carries a sourceDrop array. An empty array gives a source
                 // with no drops.
                 foreach (SourceDropInfo drop in item.sourceDrop)
                 {
 
-                    BalanceManager.Drops sourceDropTemp1 = new BalanceManager.Drops {
+                    BalanceManager.Drops sourceDrop = new BalanceManager.Drops {
                         Cnt = drop.dropCnt,
                         Item = drop.itemName,
                         Percent = drop.dropPercent
                     };
-                    drops1.Add(sourceDropTemp1);
+                    drops.Add(sourceDrop);
                 }
 
                 // Unlike shop goods, these carry their real HP, drop period and drops per object.
-                BalanceManager.Resource sourceTemp1 = new BalanceManager.Resource {
+                BalanceManager.Resource source = new BalanceManager.Resource {
                     DropPeriod = item.sourceDropPeriod,
                     DropsPerObj = item.sourceDropsPerObj,
                     HP = item.sourceHp,
                     Id = item.sourceId,
                     Name = item.sourceName,
                     Type = item.sourceType,
-                    files = drops1
+                    files = drops
                 };
-                sourceList1.Add(sourceTemp1);
+                sources.Add(source);
             }
             
             // Assigned before the flag, so a reader seeing SourceListReady gets the new list.
-            nc.SourceList = sourceList1;
+            nc.SourceList = sources;
             nc.SourceListReady = true;
 			return true;
 		}
