@@ -16,7 +16,7 @@ namespace Rating
         const string PREFS_NAME = "rt_data";
         const char PREFS_SEPARATOR = ';';
 
-        Dictionary<RatingType, int> _iterators = new Dictionary<RatingType, int>()
+        Dictionary<RatingType, int> _totals = new Dictionary<RatingType, int>()
         {
             { RatingType.VIP, 0 },
             { RatingType.SURVIVAL, 0 },
@@ -32,10 +32,10 @@ namespace Rating
                 // in; more types than saved values would throw.
                 string[] arData = PlayerPrefs.GetString(PREFS_NAME, null).Split(PREFS_SEPARATOR);
                 int i = 0;
-                var list = new List<RatingType>(_iterators.Keys);
+                var list = new List<RatingType>(_totals.Keys);
                 foreach (var item in list)
                 {
-                    _iterators[item] = int.Parse(arData[i]);
+                    _totals[item] = int.Parse(arData[i]);
                     i++;
                 }
             }
@@ -43,23 +43,23 @@ namespace Rating
 
         public int GetValue(RatingType type)
         {
-            return _iterators[type];
+            return _totals[type];
         }
 
         public void AddValue(RatingType type, int incrementValue)
         {
-            _iterators[type] += incrementValue;
+            _totals[type] += incrementValue;
         }
 
         public void AddValue(RatingType type)
         {
-            _iterators[type]++;
+            _totals[type]++;
         }
 
         public void Cache()
         {
             string data = string.Empty;
-            foreach (var item in _iterators.Values)
+            foreach (var item in _totals.Values)
             {
                 // Leaves a trailing separator, which gives an extra empty element when split.
                 data += item.ToString() + PREFS_SEPARATOR.ToString();
@@ -73,10 +73,10 @@ namespace Rating
         /// </summary>
         public void Drop()
         {
-            var list = new List<RatingType>(_iterators.Keys);
+            var list = new List<RatingType>(_totals.Keys);
             foreach (var item in list)
             {
-                _iterators[item] = 0;
+                _totals[item] = 0;
             }
             Cache();
         }
