@@ -83,10 +83,10 @@ namespace UnityEngine.UI
 
 		protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 		{
-			int num = verts.Count * 2;
-			if (verts.Capacity < num)
+			int neededCapacity = verts.Count * 2;
+			if (verts.Capacity < neededCapacity)
 			{
-				verts.Capacity = num;
+				verts.Capacity = neededCapacity;
 			}
 			for (int i = start; i < end; i++)
 			{
@@ -96,12 +96,12 @@ namespace UnityEngine.UI
 				position.x += x;
 				position.y += y;
 				item.position = position;
-				Color32 color2 = color;
+				Color32 shadowColor = color;
 				if (m_UseGraphicAlpha)
 				{
-					color2.a = (byte)(color2.a * verts[i].color.a / 255);
+					shadowColor.a = (byte)(shadowColor.a * verts[i].color.a / 255);
 				}
-				item.color = color2;
+				item.color = shadowColor;
 				verts[i] = item;
 			}
 		}
@@ -122,39 +122,38 @@ namespace UnityEngine.UI
 		{
 			if (IsActive())
 			{
-				Text component = GetComponent<Text>();
-				float num = 1f;
-				if ((bool)component && component.resizeTextForBestFit)
+				Text text = GetComponent<Text>();
+				float bestFitScale = 1f;
+				if (text && text.resizeTextForBestFit)
 				{
-					num = (float)component.cachedTextGenerator.fontSizeUsedForBestFit / (float)(component.resizeTextMaxSize - 1);
+					bestFitScale = (float)text.cachedTextGenerator.fontSizeUsedForBestFit / (text.resizeTextMaxSize - 1);
 				}
-				Vector2 vector = effectDistance;
-				float x = vector.x * num;
-				float num2 = effectDistance.y * num;
+				float x = effectDistance.x * bestFitScale;
+				float y = effectDistance.y * bestFitScale;
 				int start = 0;
 				int count = verts.Count;
-				ApplyShadow(verts, effectColor, start, verts.Count, x, num2);
+				ApplyShadow(verts, effectColor, start, verts.Count, x, y);
 				start = count;
 				count = verts.Count;
-				ApplyShadow(verts, effectColor, start, verts.Count, x, 0f - num2);
+				ApplyShadow(verts, effectColor, start, verts.Count, x, -y);
 				start = count;
 				count = verts.Count;
-				ApplyShadow(verts, effectColor, start, verts.Count, 0f - x, num2);
+				ApplyShadow(verts, effectColor, start, verts.Count, -x, y);
 				start = count;
 				count = verts.Count;
-				ApplyShadow(verts, effectColor, start, verts.Count, 0f - x, 0f - num2);
+				ApplyShadow(verts, effectColor, start, verts.Count, -x, -y);
 				start = count;
 				count = verts.Count;
 				ApplyShadow(verts, effectColor, start, verts.Count, x, 0f);
 				start = count;
 				count = verts.Count;
-				ApplyShadow(verts, effectColor, start, verts.Count, 0f - x, 0f);
+				ApplyShadow(verts, effectColor, start, verts.Count, -x, 0f);
 				start = count;
 				count = verts.Count;
-				ApplyShadow(verts, effectColor, start, verts.Count, 0f, num2);
+				ApplyShadow(verts, effectColor, start, verts.Count, 0f, y);
 				start = count;
 				count = verts.Count;
-				ApplyShadow(verts, effectColor, start, verts.Count, 0f, 0f - num2);
+				ApplyShadow(verts, effectColor, start, verts.Count, 0f, -y);
 			}
 		}
 	}
