@@ -359,7 +359,7 @@ public class ContentManager : MonoBehaviour
     {
         if (config == null)
         {
-            UnityEngine.Debug.LogError("Config not Inited; "+35); 
+            UnityEngine.Debug.LogError("Config not Inited; "+MySingleton.bundleVersion); 
             yield break;
         }
 

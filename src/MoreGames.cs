@@ -12,16 +12,16 @@ public class MoreGames : MonoBehaviour {
     /// The backing delegate is static, so every MoreGames instance and outside subscriber share one
     /// invocation list.
     /// </summary>
-    private static System.Action<bool> og;
+    private static System.Action<bool> onShowRate;
     public static event System.Action<bool> showRate
     {
         add
         {
-            og += value;
+            onShowRate += value;
         }
         remove
         {
-            og -= value;
+            onShowRate -= value;
         }
     }
 
@@ -37,9 +37,9 @@ public class MoreGames : MonoBehaviour {
     /// </summary>
     public static void ShowRateUs(bool state)
     {
-        if (og != null)
+        if (onShowRate != null)
         {
-            og(state);
+            onShowRate(state);
         }
     }
 
@@ -47,12 +47,12 @@ public class MoreGames : MonoBehaviour {
     {
         // Subscribing and unsubscribing in OnEnable and OnDisable keeps a disabled or destroyed
         // panel out of the static list.
-        og += ShowRatePanel;
+        onShowRate += ShowRatePanel;
     }
 
     void OnDisable()
     {
-        og -= ShowRatePanel;
+        onShowRate -= ShowRatePanel;
     }
 
     void ShowRatePanel(bool state)

@@ -91,14 +91,14 @@ public class MySingleton : MonoBehaviour
 
 	private void Awake()
 	{
-		if (PlayerPrefs.HasKey("FirstLaunch") && !PlayerPrefs.HasKey("ShowRateUs"))
+		if (PlayerPrefs.HasKey(FIRST_LAUNCH_KEY) && !PlayerPrefs.HasKey("ShowRateUs"))
 		{
 			MoreGames.ShowRateUs(state: true);
 		}
-		if (!PlayerPrefs.HasKey("FirstLaunch"))
+		if (!PlayerPrefs.HasKey(FIRST_LAUNCH_KEY))
 		{
 			Debug.LogWarning("FirstLaunch");
-			PlayerPrefs.SetInt("FirstLaunch", 1);
+			PlayerPrefs.SetInt(FIRST_LAUNCH_KEY, 1);
 			googleAnalytics.SendEvent("Default Category", "FirstLaunch", "FirstLaunch", 1);
 		}
 		AdsOnGameStart();

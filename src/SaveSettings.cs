@@ -66,10 +66,10 @@ internal static class SaveLoadSetting
             return false;
         }
         var stream = new FileStream(fullPath, FileMode.Open);
-        var serializableItemList = (SettingsSerializable)serializer.Deserialize(stream);
+        var settings = (SettingsSerializable)serializer.Deserialize(stream);
         // Settings are applied before the stream is closed, so if applying them throws, the file
         // stays open.
-        SettingsController.Instance.SetupSettings(serializableItemList);
+        SettingsController.Instance.SetupSettings(settings);
         stream.Close();
         return true;
     }

@@ -5,11 +5,11 @@ using UnityEngine.UI;
 
 public class ShopManager : MonoBehaviour
 {
-    public UnityEngine.GameObject resourcesPrefab;
-    public UnityEngine.Transform resContainer;
-    public UnityEngine.GameObject shopPrefab;
-    public UnityEngine.Transform container;
-    public UnityEngine.UI.Text errorText;
+    public GameObject resourcesPrefab;
+    public Transform resContainer;
+    public GameObject shopPrefab;
+    public Transform container;
+    public Text errorText;
 
     private bool inited;
 

@@ -6,20 +6,20 @@ using UnityEngine;
 namespace GALMEZA.Services.Push {
     public class PushController : SingletonMonoBehaviour<PushController>
     {
-        private IRemotePushService remoteBehavior;
+        private IRemotePushService _remoteBehavior;
         private ILocalPushService _localBehavior;
         private OnMessageRecievedDelegate remoteMessageRecieved;
         /// <summary>
         /// Created on first use, so the GCM service is first set up by the first polling call
         /// rather than in OnAwake.
         /// </summary>
-        private IRemotePushService _remoteBehavior {
+        private IRemotePushService RemoteBehavior {
             get {
-                if (remoteBehavior != null)
-                    return remoteBehavior;
+                if (_remoteBehavior != null)
+                    return _remoteBehavior;
                 
-                remoteBehavior = new GCMRemote(OnRemoteMsgRecieved);
-                return remoteBehavior;
+                _remoteBehavior = new GCMRemote(OnRemoteMsgRecieved);
+                return _remoteBehavior;
             }
         }
 
@@ -43,7 +43,7 @@ namespace GALMEZA.Services.Push {
         }
 
         private void UpdateRemoteMessages() {
-            _remoteBehavior.LoadMessage();
+            RemoteBehavior.LoadMessage();
         }
 
         /// <summary>

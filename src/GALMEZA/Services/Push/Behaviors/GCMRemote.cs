@@ -41,10 +41,10 @@ namespace GALMEZA.Services.Push.Behaviors {
     /// <summary>
     /// Only logs. Delivery to the controller goes through OnMessageLoaded.
     /// </summary>
-    void OnPushRecieved(string arg1, Dictionary<string, object> arg2) {
-      Debug.Log(GCM_DEBUG_TITLE + arg1);
+    void OnPushRecieved(string message, Dictionary<string, object> data) {
+      Debug.Log(GCM_DEBUG_TITLE + message);
 
-      foreach (KeyValuePair<string, object> k in arg2) {
+      foreach (KeyValuePair<string, object> k in data) {
         Debug.Log(GCM_DEBUG_TITLE + "key:" + k.Key + " value:" + k.Value.ToString());
       }
     }
@@ -66,8 +66,8 @@ namespace GALMEZA.Services.Push.Behaviors {
       
     }
 
-    void OnRegistrationResult(GP_GCM_RegistrationResult obj) {
-      Debug.LogFormat("GCM_REMOTE::On registration result.msg:{0},id:{1}", obj.Message, obj.RegistrationDeviceId);
+    void OnRegistrationResult(GP_GCM_RegistrationResult result) {
+      Debug.LogFormat("GCM_REMOTE::On registration result.msg:{0},id:{1}", result.Message, result.RegistrationDeviceId);
     }
 
     public void Dispose() {            

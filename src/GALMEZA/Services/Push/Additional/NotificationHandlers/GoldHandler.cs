@@ -54,8 +54,8 @@ namespace GALMEZA.Services.Push.Additional.NotificationHandlers {
     }
 
     bool HandleClear(RemoteData data) {
-      String goldString = GetValueFromData(data, CLEAR_DATA_KEY);
-      if (!string.IsNullOrEmpty(goldString)) {
+      String clearString = GetValueFromData(data, CLEAR_DATA_KEY);
+      if (!string.IsNullOrEmpty(clearString)) {
         PlayerPrefs.DeleteKey(PUSH_GOLD_PREFS);
         
         Debug.Log("GOLD_HANDLER::Gold clear via notification");
