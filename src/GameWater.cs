@@ -108,7 +108,7 @@ public class GameWater : MonoBehaviour
         for (float FPS = 0.3f, i = 0; i < secondsToDeath; i += FPS)
         {
             yield return new WaitForSeconds(FPS);
-            oxygenFill.fillAmount = (float)(secondsToDeath - i) / (float)secondsToDeath;
+            oxygenFill.fillAmount = (secondsToDeath - i) / secondsToDeath;
         }
 
         SaveController.instance.GameOver(true);

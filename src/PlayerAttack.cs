@@ -599,8 +599,8 @@ public class PlayerAttack : MonoBehaviour
         attack = null;
         if (weaponType != WeaponType.Null)
         {
-            // Durability is reported as a fraction of 300.
-            EventManager.Instance.OnAttackComplete(EquipSystem.Instance.equipedItemDurability / 300f);
+            // Durability is reported as a fraction of the maximum.
+            EventManager.Instance.OnAttackComplete(EquipSystem.Instance.equipedItemDurability / (float)EquipSystem.maxDurability);
         }
 
     }

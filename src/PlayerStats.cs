@@ -156,8 +156,8 @@ public class PlayerStats : EnvironmentObject
     {
         // Fraction of the way from the current level's threshold to the next, in the range 0 up to
         // just below 1.
-        return (float) (experience - ExpToLevel(GetCurrentLevel())) /
-               (float) (ExpToLevel(GetCurrentLevel() + 1) - ExpToLevel(GetCurrentLevel()));
+        return (experience - ExpToLevel(GetCurrentLevel())) /
+               (ExpToLevel(GetCurrentLevel() + 1) - ExpToLevel(GetCurrentLevel()));
     }
 
     /// <summary>
@@ -550,17 +550,17 @@ public class PlayerStats : EnvironmentObject
     /// With no event manager or when forcePrefs is set, gold is written straight to PlayerPrefs and
     /// no VIP rating is added.
     /// </summary>
-    public static void CallAddGold(int parse, bool forcePrefs = false)
+    public static void CallAddGold(int count, bool forcePrefs = false)
     {
         if (GameEvents.EventManager.Instance != null && !forcePrefs)
         {
-            GameEvents.EventManager.Instance.AddGold(parse);
+            GameEvents.EventManager.Instance.AddGold(count);
 
-            Rating.RatingController.Instance.ApplyValue(Rating.RatingType.VIP, parse);
+            Rating.RatingController.Instance.ApplyValue(Rating.RatingType.VIP, count);
         }
         else
         {
-            int temp = PlayerPrefs.GetInt(GOLD_KEY) + parse;
+            int temp = PlayerPrefs.GetInt(GOLD_KEY) + count;
 
             PlayerPrefs.SetInt(GOLD_KEY, temp);
         }

@@ -81,7 +81,7 @@ namespace Control
 
 		private void Start()
 		{
-			if (!(bool)m_Character)
+			if (!m_Character)
 			{
 				m_Character = GetComponent<ThirdPersonCharacter>();
 			}

@@ -36,12 +36,12 @@ namespace Survival.Minions
             saveKey = c.ToString();
             minionPrefab = prefab;
             icon.sprite = Resources.Load<Sprite>(string.Format("{0}/{1}", resourcesPath, c));
-            // The cost is the truncated HP field of the shop entry whose name matches the creep,
-            // so 150.7 gives 150; without an entry the cost is 0, which makes BuyThis offer an ad.
+            // The cost is the HP field of the shop entry whose name matches the creep; without an
+            // entry the cost is 0, which makes BuyThis offer an ad.
             var resource = BalanceManager.ShopBalance.FirstOrDefault(x =>x.Name == c.ToString());
             if (resource != null)
             {
-                cost = (int)resource.HP;
+                cost = resource.HP;
                 costText.text =  resource.HP.ToString();
             }
             else
@@ -107,7 +107,7 @@ namespace Survival.Minions
             if (!string.IsNullOrEmpty(secondsValue))
             {
                 var beginTime = DateTime.Parse(secondsValue);
-                var curTime = DateTime.Now - DateTime.Parse(SaveController.GetKey<string>(saveKey + "time", MySingleton.saveID));
+                var curTime = DateTime.Now - beginTime;
                 var seconds = (float)curTime.TotalSeconds;
                 filledPlace.fillAmount -= seconds / callDownSpeed;
             }
