@@ -152,7 +152,7 @@ public class PlayerAttack : MonoBehaviour
 
     void RefreshArrows()
     {
-        int count =InventoryDB.inventoryDB.GetRecord(22).count;
+        int count =InventoryDB.inventoryDB.GetRecord((int)AllItems.MakeshiftWoodenArrows).count;
         InterfaceController.Instance.arrowText.text = count.ToString();
         InterfaceController.Instance.arrowText.color = count != 0 ? Color.green : Color.red;
     }
@@ -163,7 +163,7 @@ public class PlayerAttack : MonoBehaviour
     /// </summary>
     IEnumerator BowAttack()
     {
-        if (InventoryDB.inventoryDB.GetRecord(22).count <= 0)
+        if (InventoryDB.inventoryDB.GetRecord((int)AllItems.MakeshiftWoodenArrows).count <= 0)
         {
             EventManager.Instance.SetTip("Not enough arrows.");
             Debug.Log("Недостаточно стрел");
@@ -410,8 +410,7 @@ public class PlayerAttack : MonoBehaviour
         {
             yield break;
         }
-        // Record 16 is read as the hook count.
-        if (InventoryDB.inventoryDB.GetRecord(16).count <= 0)
+        if (InventoryDB.inventoryDB.GetRecord((int)AllItems.FishingHook).count <= 0)
         {
             EventManager.Instance.SetTip("Not enough hooks.");
             StartCoroutine((FishingDelay()));

@@ -284,7 +284,7 @@ namespace GameItems
 			SetCraft(true);
 
 			if (!MySingleton.isMultiplayer)
-				InventoryDB.inventoryDB.AddItem(id, (id != 22 ? 1 : 10) * multiplier, true);
+				InventoryDB.inventoryDB.AddItem(id, (id != (int)AllItems.MakeshiftWoodenArrows ? 1 : 10) * multiplier, true);
 
 			if(itemCrafted != null)
                 itemCrafted(GetRecepieDeep(id));
@@ -300,7 +300,7 @@ namespace GameItems
 		
 		public void FinishCraftFromServer(ItemDataInfo craftInfo)
 		{
-			InventoryDB.inventoryDB.AddItem(craftInfo.itemId, (craftInfo.itemId != 22 ? 1 : 10) * SingletonMonoBehaviour<NetworkController>.Instance.CraftMultipier, true);
+			InventoryDB.inventoryDB.AddItem(craftInfo.itemId, (craftInfo.itemId != (int)AllItems.MakeshiftWoodenArrows ? 1 : 10) * SingletonMonoBehaviour<NetworkController>.Instance.CraftMultipier, true);
 		}
 
 		/// <summary>
@@ -331,7 +331,7 @@ namespace GameItems
 				// Stop the craft before refunding, so the completion code cannot also hand out the
 				// item.
 				FinishCraft(craftingID);
-				foreach (var craftRecord in craftTable.Where(x => x.item_id == (int) craftingID))
+				foreach (var craftRecord in craftTable.Where(x => x.item_id == craftingID))
 				{
 					// The refund uses the current multiplier, so it matches the amount taken only
 					// if the multiplier was not changed during the craft.
@@ -392,7 +392,7 @@ namespace GameItems
 			else
 			{
 				FinishCraft(craftingID);
-				InventoryDB.inventoryDB.AddItem(craftingID, (craftingID != 22 ? 1 : 10) * multiplier, true);
+				InventoryDB.inventoryDB.AddItem(craftingID, (craftingID != (int)AllItems.MakeshiftWoodenArrows ? 1 : 10) * multiplier, true);
 				SetInfo(lastSlotID);
 			}
 		}
@@ -461,7 +461,7 @@ namespace GameItems
 				{
 					InventoryDB.inventoryDB.RemoveItem(craftRecord.res_id, craftRecord.res_count);
 				}
-				InventoryDB.inventoryDB.AddItem(id,id != 22 ? 1 : 10, true);
+				InventoryDB.inventoryDB.AddItem(id,id != (int)AllItems.MakeshiftWoodenArrows ? 1 : 10, true);
 			}
 			else
 			{
