@@ -275,9 +275,9 @@ public class EnvironmentItemSource : EnvironmentObject {
     /// </summary>
     public virtual void Start() {
         UpdateValues();
-        CapsuleCollider a = this.GetComponent<CapsuleCollider>();
-        if (a) {
-            DestroyImmediate(a);
+        CapsuleCollider capsule = this.GetComponent<CapsuleCollider>();
+        if (capsule) {
+            DestroyImmediate(capsule);
         }
     }
 
@@ -307,7 +307,7 @@ public class EnvironmentObject : MonoBehaviour, IEnviromentObject {
     /// Static, so every object's handlers are shared and run on each destroy.
     /// </summary>
     public static Action destroy;
-    private Action<float, string> lp;
+    private Action<float, string> onUpdateHpBar;
 
     public float health = 50;
     public int maxHealth = 50;
@@ -317,8 +317,8 @@ public class EnvironmentObject : MonoBehaviour, IEnviromentObject {
 
     public event Action<float, string> updateHpBar
     {
-        add => lp += value;
-        remove => lp -= value;
+        add => onUpdateHpBar += value;
+        remove => onUpdateHpBar -= value;
     }
     /// <summary>
     /// Parents the object to each mesh collider under it, so the lowest hit along the ray ends up
@@ -358,9 +358,9 @@ public class EnvironmentObject : MonoBehaviour, IEnviromentObject {
         if (health > 0) return;
 
         isHitAble = false;
-        if (lp != null) {
+        if (onUpdateHpBar != null) {
             // The HP bar is told only when the object dies, not on each hit.
-            lp(GetHpPersents(), objectType.ToString());
+            onUpdateHpBar(GetHpPersents(), objectType.ToString());
         }
         Destroy();
 

@@ -11,15 +11,15 @@ public class GameWorkbench : MonoBehaviour
 	/// </summary>
 	void Reset () 
     {
-        var a = (from GameItems.Workbench s in System.Enum.GetValues(typeof(GameItems.Workbench))
+        var workbench = (from GameItems.Workbench s in System.Enum.GetValues(typeof(GameItems.Workbench))
                  where s.ToString() == gameObject.name
                  select s).FirstOrDefault();
 
-        if (a != 0)
+        if (workbench != 0)
         {
             if (types.Length == 0)
                 types = new GameItems.Workbench[1];
-            types[0] = a;
+            types[0] = workbench;
         }
 	}
 }

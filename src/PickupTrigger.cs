@@ -46,8 +46,8 @@ public class PickupTrigger : MonoBehaviour
 
 	public void RemoveExtras()
 	{
-		icons.RemoveAll((IInteractable x) => x == null);
-		icons.RemoveAll((IInteractable x) => !x.canInteract || x.icon == null || !x.icon.activeInHierarchy);
+		icons.RemoveAll(x => x == null);
+		icons.RemoveAll(x => !x.canInteract || x.icon == null || !x.icon.activeInHierarchy);
 		InterfaceController.Instance._playerControls.use.SetActive(icons.Count != 0);
 		SetIconColor();
 	}
@@ -63,17 +63,7 @@ public class PickupTrigger : MonoBehaviour
 		for (int i = 0; i < icons.Count; i++)
 		{
 			Material material = icons[i].icon.GetComponent<Renderer>().material;
-			string name = "_UseNewColor";
-			float value;
-			if (i == 0)
-			{
-				value = 0f;
-			}
-			else
-			{
-				value = 1f;
-			}
-			material.SetFloat(name, value);
+			material.SetFloat("_UseNewColor", (i == 0) ? 0f : 1f);
 		}
 	}
 
@@ -98,7 +88,7 @@ public class PickupTrigger : MonoBehaviour
 
 	private void Use()
 	{
-		if ((bool)PlacingItemSystem.Instance && PlacingItemSystem.Instance.placingItem != null)
+		if (PlacingItemSystem.Instance && PlacingItemSystem.Instance.placingItem != null)
 		{
 			TipsController.instance.SetTip("Finish Placing First");
 			return;
@@ -114,20 +104,20 @@ public class PickupTrigger : MonoBehaviour
 
 	private void SetRange(bool state)
 	{
-		InteractRange = ((!state) ? 2.5f : 0.01f);
+		InteractRange = ((!state) ? defaultRange : 0.01f);
 	}
 
 	private void OnTriggerEnter(Collider _collider)
 	{
-		InteractableBase[] array = _collider.GetComponents<InteractableBase>();
-		if (array.Length == 0) array = _collider.GetComponentsInParent<InteractableBase>();
-		if (array == null)
+		InteractableBase[] interactables = _collider.GetComponents<InteractableBase>();
+		if (interactables.Length == 0) interactables = _collider.GetComponentsInParent<InteractableBase>();
+		if (interactables == null)
 		{
 			return;
 		}
-		foreach (InteractableBase interactableBase in array)
+		foreach (InteractableBase interactableBase in interactables)
 		{
-			if (interactableBase.canInteract && !(interactableBase.interactTime == 0f))
+			if (interactableBase.canInteract && interactableBase.interactTime != 0f)
 			{
 				interactableBase.SpawnIcon();
 				AddIcon(interactableBase);
@@ -138,17 +128,17 @@ public class PickupTrigger : MonoBehaviour
 
 	private void OnTriggerExit(Collider _collider)
 	{
-		IInteractable[] array = _collider.GetComponents<IInteractable>();
-		if (array == null)
+		IInteractable[] interactables = _collider.GetComponents<IInteractable>();
+		if (interactables == null)
 		{
 			return;
 		}
-		foreach (IInteractable iInteractable in array)
+		foreach (IInteractable interactable in interactables)
 		{
-			if (iInteractable.canInteract)
+			if (interactable.canInteract)
 			{
-				iInteractable.DespawnIcon();
-				RemoveIcon(iInteractable);
+				interactable.DespawnIcon();
+				RemoveIcon(interactable);
 			}
 		}
 	}

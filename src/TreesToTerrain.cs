@@ -30,7 +30,7 @@ public class TreesToTerrain : MonoBehaviour
 				{
 					// Casts down from 100 units above each grandchild so terrain below is hit even
 					// when the tree is sunk into it.
-					RaycastHit[] hits = Physics.RaycastAll(((Transform)child).position + new Vector3(0,100,0), new Vector3(0, -1, 0));
+					RaycastHit[] hits = Physics.RaycastAll(child.position + new Vector3(0,100,0), new Vector3(0, -1, 0));
 				
 					foreach (var hit in hits)
 					{
@@ -38,7 +38,7 @@ public class TreesToTerrain : MonoBehaviour
 						// in the array wins.
 						if (hit.transform.GetComponent<MeshCollider>())
 						{
-							((Transform)child).SetParent(hit.transform);
+							child.SetParent(hit.transform);
 						}
 					}
 				}

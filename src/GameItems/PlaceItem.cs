@@ -53,8 +53,8 @@ namespace GameItems
         {
             if (!isFromSave )
                 if (itemPlaced != null) itemPlaced();
-            var pos = GetComponents<PlaceAble>();
-            foreach (var item in pos)
+            var placeables = GetComponents<PlaceAble>();
+            foreach (var item in placeables)
             {
                 if (item == this) continue;
                 Debug.LogWarning("Place()");
@@ -100,8 +100,8 @@ namespace GameItems
                 // The old collider goes before the MeshCollider is added, so each listed object
                 // keeps a single collider.
                 Destroy(go.GetComponent<Collider>());
-                var col2 = go.AddComponent<MeshCollider>();
-                col2.convex = convex;
+                var meshCollider = go.AddComponent<MeshCollider>();
+                meshCollider.convex = convex;
             }
 
         }
@@ -115,9 +115,9 @@ namespace GameItems
             var col = GetComponent<BoxCollider>();
             if (col != null)
                 allColliders.Add(col);
-            foreach (var col1 in GetComponentsInChildren<BoxCollider>())
+            foreach (var childCollider in GetComponentsInChildren<BoxCollider>())
             {
-                allColliders.Add(col1);
+                allColliders.Add(childCollider);
             }
 
             foreach (var collider in allColliders)
